@@ -1,0 +1,10 @@
+namespace LanveBex.Library.Model
+{
+    /// <summary>
+    /// Commands available from the menu.
+    /// </summary>
+    public enum MenuCommandEnum
+    {
+        GettingStarted
+    }
+}

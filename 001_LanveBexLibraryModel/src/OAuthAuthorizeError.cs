@@ -1,0 +1,10 @@
+namespace LanveBex.Library.Model
+{
+    /// <summary>
+    /// Error payload from the authorize step.
+    /// </summary>
+    public class OAuthAuthorizeError
+    {
+        public string solution { get; set; }
+    }
+}
