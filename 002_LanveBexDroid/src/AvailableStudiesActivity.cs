@@ -10,7 +10,6 @@ using Android.Runtime;
 using Android.Views;
 using Android.Widget;
 using Android.Graphics.Drawables;
-using Android.Util;
 using Android.Graphics;
 
 using AndroidHUD;
@@ -22,7 +21,6 @@ using LanveBex.Library;
 using LanveBex.Library.Droid;
 using LanveBex.Droid.Adapters;
 
-using Xamarin.Android;
 using Android.Gms.Analytics;
 
 namespace LanveBex.Droid

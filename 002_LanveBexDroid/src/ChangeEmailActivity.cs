@@ -9,11 +9,9 @@ using Android.OS;
 using Android.Views;
 using Android.Widget;
 using Android.Graphics.Drawables;
-using Android.Util;
 using Android.Graphics;
 using Android.Views.InputMethods;
 using Android.Text;
-using Android.Text.Util;
 
 using AndroidHUD;
 using FlatUI;
@@ -25,7 +23,6 @@ using LanveBex.Library.Model;
 
 using LanveBex.Library.Droid;
 
-using Xamarin.Android;
 using Android.Gms.Analytics;
 
 namespace LanveBex.Droid

@@ -15,12 +15,10 @@ using System.Linq;
 using LanveBex.Library.Model;
 using System.Xml.Serialization;
 using System.IO;
-using Android.Text.Style;
 using Android.Views;
 using Android.Views.InputMethods;
 using System.Threading.Tasks;
 using System.Web;
-using LanveBex.Library.Extension;
 using AndroidHUD;
 
 namespace LanveBex.Droid

@@ -15,7 +15,7 @@ using LanveBex.Droid.Adapters;
 using LanveBex.Library.Model;
 using AndroidHUD;
 using Android.Gms.Analytics;
-using Android.Gms.Analytics.HitBuilders;
+using static Android.Gms.Analytics.HitBuilders;
 
 namespace LanveBex.Droid
 {

@@ -19,7 +19,6 @@ using Newtonsoft.Json;
 using Newtonsoft.Json.Linq;
 using RestSharp;
 using LanveBex.Droid.Adapters;
-using LanveBex.Droid.Dialogs;
 using LanveBex.Library;
 using LanveBex.Library.Droid.Model;
 using DroidProgram = LanveBex.Library.Droid.Program;

@@ -17,12 +17,11 @@ using Newtonsoft.Json;
 using Newtonsoft.Json.Linq;
 using RestSharp;
 using LanveBex.Droid.Adapters;
-using LanveBex.Droid.CustomControls;
-using LanveBex.Droid.Dialogs;
 using LanveBex.Droid.Fragments;
 using LanveBex.Library;
 using LanveBex.Library.Droid.Model;
 using LanveBex.Library.Model;
+using Study = LanveBex.Library.Droid.Model.Study;
 using Android.Gms.Analytics;
 using DroidProgram = LanveBex.Library.Droid.Program;
 

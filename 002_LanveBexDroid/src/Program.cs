@@ -1,6 +1,6 @@
 using System;
 
-using Android.Gms.Analytics.HitBuilders;
+using static Android.Gms.Analytics.HitBuilders;
 
 using LanveBex.Library;
 

@@ -1,6 +1,5 @@
 using System;
 using Android.OS;
-using Android.Support.V4.View;
 using Android.App;
 using Android.Content.PM;
 using Android.Widget;
@@ -24,7 +23,6 @@ using LanveBex.Droid.Adapters;
 using LanveBex.Droid;
 using LanveBex.Droid.Helpers;
 using Android.Net;
-using Android.Animation;
 
 namespace LanveBex.Droid
 {

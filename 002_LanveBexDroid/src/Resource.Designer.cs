@@ -271,6 +271,9 @@ namespace LanveBex.Droid {
 			// aapt resource value: 0x7f070005
 			public const int common_plus_signin_btn_text_light_pressed = 2131165189;
 			
+			// aapt resource value: 0x7f070015
+			public const int transparent = 2131165205;
+			
 			static Color() {
 				global::Android.Runtime.ResourceIdManager.UpdateIdValues();
 			}
@@ -481,6 +484,27 @@ namespace LanveBex.Droid {
 			
 			// aapt resource value: 0x7f020042
 			public const int thumb = 2130837570;
+			
+			// aapt resource value: 0x7f020043
+			public const int drawer_shadow = 2130837571;
+			
+			// aapt resource value: 0x7f020044
+			public const int ic_action_plus_thin = 2130837572;
+			
+			// aapt resource value: 0x7f020045
+			public const int ic_broken_image = 2130837573;
+			
+			// aapt resource value: 0x7f020046
+			public const int ic_drawer = 2130837574;
+			
+			// aapt resource value: 0x7f020047
+			public const int ic_menu_addbtn = 2130837575;
+			
+			// aapt resource value: 0x7f020048
+			public const int list = 2130837576;
+			
+			// aapt resource value: 0x7f020049
+			public const int mfblogo = 2130837577;
 			
 			static Drawable() {
 				global::Android.Runtime.ResourceIdManager.UpdateIdValues();
@@ -798,6 +822,249 @@ namespace LanveBex.Droid {
 			// aapt resource value: 0x7f09001a
 			public const int widget28 = 2131296282;
 			
+			// aapt resource value: 0x7f090066
+			public const int AccTextNumber = 2131296358;
+			
+			// aapt resource value: 0x7f090067
+			public const int AddUpdateEmailButton = 2131296359;
+			
+			// aapt resource value: 0x7f090068
+			public const int ChangePassword = 2131296360;
+			
+			// aapt resource value: 0x7f090069
+			public const int DOB = 2131296361;
+			
+			// aapt resource value: 0x7f09006a
+			public const int Email = 2131296362;
+			
+			// aapt resource value: 0x7f09006b
+			public const int FilmBagRowDetails = 2131296363;
+			
+			// aapt resource value: 0x7f09006c
+			public const int FilmBagRowViewing = 2131296364;
+			
+			// aapt resource value: 0x7f09006d
+			public const int FirstName = 2131296365;
+			
+			// aapt resource value: 0x7f09006e
+			public const int ImageViewLogo = 2131296366;
+			
+			// aapt resource value: 0x7f09006f
+			public const int LastName = 2131296367;
+			
+			// aapt resource value: 0x7f090070
+			public const int OrgCode = 2131296368;
+			
+			// aapt resource value: 0x7f090071
+			public const int Password = 2131296369;
+			
+			// aapt resource value: 0x7f090072
+			public const int PatientID = 2131296370;
+			
+			// aapt resource value: 0x7f090073
+			public const int StudyDateDetailsRow = 2131296371;
+			
+			// aapt resource value: 0x7f090074
+			public const int StudyDateRow = 2131296372;
+			
+			// aapt resource value: 0x7f090075
+			public const int StudyDetailsRow = 2131296373;
+			
+			// aapt resource value: 0x7f090076
+			public const int StudySelectRow = 2131296374;
+			
+			// aapt resource value: 0x7f090077
+			public const int WebViewTest = 2131296375;
+			
+			// aapt resource value: 0x7f090078
+			public const int acEditText = 2131296376;
+			
+			// aapt resource value: 0x7f090079
+			public const int agreeTermsAndConditions = 2131296377;
+			
+			// aapt resource value: 0x7f09007a
+			public const int btnCreateLogin = 2131296378;
+			
+			// aapt resource value: 0x7f09007b
+			public const int btnSubmitQuickAccessRequest = 2131296379;
+			
+			// aapt resource value: 0x7f09007c
+			public const int btnTermsAndConditions = 2131296380;
+			
+			// aapt resource value: 0x7f09007d
+			public const int buttonUpdate = 2131296381;
+			
+			// aapt resource value: 0x7f09007e
+			public const int checkboxAgreeTermsConditions = 2131296382;
+			
+			// aapt resource value: 0x7f09007f
+			public const int cmbCountry = 2131296383;
+			
+			// aapt resource value: 0x7f090080
+			public const int confirmButton = 2131296384;
+			
+			// aapt resource value: 0x7f090081
+			public const int confirmNewPasswordText = 2131296385;
+			
+			// aapt resource value: 0x7f090082
+			public const int countryCode = 2131296386;
+			
+			// aapt resource value: 0x7f090083
+			public const int countryName = 2131296387;
+			
+			// aapt resource value: 0x7f090084
+			public const int countrySelection = 2131296388;
+			
+			// aapt resource value: 0x7f090085
+			public const int drawerLayout = 2131296389;
+			
+			// aapt resource value: 0x7f090086
+			public const int drawerList = 2131296390;
+			
+			// aapt resource value: 0x7f090087
+			public const int editTextConfirmEmail = 2131296391;
+			
+			// aapt resource value: 0x7f090088
+			public const int editTextEmail = 2131296392;
+			
+			// aapt resource value: 0x7f090089
+			public const int editTextPassword = 2131296393;
+			
+			// aapt resource value: 0x7f09008a
+			public const int filmbagslistview = 2131296394;
+			
+			// aapt resource value: 0x7f09008b
+			public const int firstName = 2131296395;
+			
+			// aapt resource value: 0x7f09008c
+			public const int forgot = 2131296396;
+			
+			// aapt resource value: 0x7f09008d
+			public const int forgotYourPasswordTextView = 2131296397;
+			
+			// aapt resource value: 0x7f09008e
+			public const int fragmentContainer = 2131296398;
+			
+			// aapt resource value: 0x7f09008f
+			public const int lastName = 2131296399;
+			
+			// aapt resource value: 0x7f090090
+			public const int listView = 2131296400;
+			
+			// aapt resource value: 0x7f090091
+			public const int listViewStudies = 2131296401;
+			
+			// aapt resource value: 0x7f090092
+			public const int llProgress = 2131296402;
+			
+			// aapt resource value: 0x7f090093
+			public const int llprogress = 2131296403;
+			
+			// aapt resource value: 0x7f090094
+			public const int loginButton = 2131296404;
+			
+			// aapt resource value: 0x7f090095
+			public const int lvSeriesList = 2131296405;
+			
+			// aapt resource value: 0x7f090096
+			public const int mobile = 2131296406;
+			
+			// aapt resource value: 0x7f090097
+			public const int mobileEditText = 2131296407;
+			
+			// aapt resource value: 0x7f090098
+			public const int newPasswordText = 2131296408;
+			
+			// aapt resource value: 0x7f090099
+			public const int nextButton = 2131296409;
+			
+			// aapt resource value: 0x7f09009a
+			public const int password = 2131296410;
+			
+			// aapt resource value: 0x7f09009b
+			public const int passwordEditText = 2131296411;
+			
+			// aapt resource value: 0x7f09009c
+			public const int passwordText = 2131296412;
+			
+			// aapt resource value: 0x7f09009d
+			public const int pbProgress = 2131296413;
+			
+			// aapt resource value: 0x7f09009e
+			public const int previousButton = 2131296414;
+			
+			// aapt resource value: 0x7f09009f
+			public const int progressBar1 = 2131296415;
+			
+			// aapt resource value: 0x7f0900a0
+			public const int quickAccess = 2131296416;
+			
+			// aapt resource value: 0x7f0900a1
+			public const int quickAccessButton = 2131296417;
+			
+			// aapt resource value: 0x7f0900a2
+			public const int quickShareDateFrom = 2131296418;
+			
+			// aapt resource value: 0x7f0900a3
+			public const int quickShareDateTo = 2131296419;
+			
+			// aapt resource value: 0x7f0900a4
+			public const int quickShareNumberOfDays = 2131296420;
+			
+			// aapt resource value: 0x7f0900a5
+			public const int quickShareNumberOfUses = 2131296421;
+			
+			// aapt resource value: 0x7f0900a6
+			public const int quickShareShareButton = 2131296422;
+			
+			// aapt resource value: 0x7f0900a7
+			public const int register = 2131296423;
+			
+			// aapt resource value: 0x7f0900a8
+			public const int requestForPasswordButton = 2131296424;
+			
+			// aapt resource value: 0x7f0900a9
+			public const int resendButton = 2131296425;
+			
+			// aapt resource value: 0x7f0900aa
+			public const int seriesDescription = 2131296426;
+			
+			// aapt resource value: 0x7f0900ab
+			public const int seriesNumberAndModality = 2131296427;
+			
+			// aapt resource value: 0x7f0900ac
+			public const int seriesThumbnail = 2131296428;
+			
+			// aapt resource value: 0x7f0900ad
+			public const int submitButton = 2131296429;
+			
+			// aapt resource value: 0x7f0900ae
+			public const int termConditions = 2131296430;
+			
+			// aapt resource value: 0x7f0900af
+			public const int textViewNumberOfScans = 2131296431;
+			
+			// aapt resource value: 0x7f0900b0
+			public const int txtQuickAccess = 2131296432;
+			
+			// aapt resource value: 0x7f0900b1
+			public const int updatePasswordButton = 2131296433;
+			
+			// aapt resource value: 0x7f0900b2
+			public const int username = 2131296434;
+			
+			// aapt resource value: 0x7f0900b3
+			public const int usernameEditText = 2131296435;
+			
+			// aapt resource value: 0x7f0900b4
+			public const int versionTextView = 2131296436;
+			
+			// aapt resource value: 0x7f0900b5
+			public const int webview = 2131296437;
+			
+			// aapt resource value: 0x7f0900b6
+			public const int wvBrowserView = 2131296438;
+			
 			static Id() {
 				global::Android.Runtime.ResourceIdManager.UpdateIdValues();
 			}
@@ -919,6 +1186,75 @@ namespace LanveBex.Droid {
 			
 			// aapt resource value: 0x7f030020
 			public const int Subscribe = 2130903072;
+			
+			// aapt resource value: 0x7f030021
+			public const int AvailableStudyRow = 2130903073;
+			
+			// aapt resource value: 0x7f030022
+			public const int Browser_View = 2130903074;
+			
+			// aapt resource value: 0x7f030023
+			public const int ConfirmMobileLayout = 2130903075;
+			
+			// aapt resource value: 0x7f030024
+			public const int CountrySelectionPartial = 2130903076;
+			
+			// aapt resource value: 0x7f030025
+			public const int DrawerListItem = 2130903077;
+			
+			// aapt resource value: 0x7f030026
+			public const int FastXRaysFragment = 2130903078;
+			
+			// aapt resource value: 0x7f030027
+			public const int FastXRaysLayout = 2130903079;
+			
+			// aapt resource value: 0x7f030028
+			public const int FilmBagRow = 2130903080;
+			
+			// aapt resource value: 0x7f030029
+			public const int FilmBagRow2 = 2130903081;
+			
+			// aapt resource value: 0x7f03002a
+			public const int FilmBags = 2130903082;
+			
+			// aapt resource value: 0x7f03002b
+			public const int FilmbagLayout = 2130903083;
+			
+			// aapt resource value: 0x7f03002c
+			public const int Home = 2130903084;
+			
+			// aapt resource value: 0x7f03002d
+			public const int MobileActivationLayout = 2130903085;
+			
+			// aapt resource value: 0x7f03002e
+			public const int MyAccount = 2130903086;
+			
+			// aapt resource value: 0x7f03002f
+			public const int PromotionFilmBagRow = 2130903087;
+			
+			// aapt resource value: 0x7f030030
+			public const int Report_View = 2130903088;
+			
+			// aapt resource value: 0x7f030031
+			public const int SeriesListPartial = 2130903089;
+			
+			// aapt resource value: 0x7f030032
+			public const int Series_List = 2130903090;
+			
+			// aapt resource value: 0x7f030033
+			public const int SignUpLayout = 2130903091;
+			
+			// aapt resource value: 0x7f030034
+			public const int SubscribeActivityLayout = 2130903092;
+			
+			// aapt resource value: 0x7f030035
+			public const int WebBrowser = 2130903093;
+			
+			// aapt resource value: 0x7f030036
+			public const int availableStudiesLayout = 2130903094;
+			
+			// aapt resource value: 0x7f030037
+			public const int changeEmailLayout = 2130903095;
 			
 			static Layout() {
 				global::Android.Runtime.ResourceIdManager.UpdateIdValues();
@@ -1047,6 +1383,12 @@ namespace LanveBex.Droid {
 			
 			// aapt resource value: 0x7f05001f
 			public const int library_name = 2131034143;
+			
+			// aapt resource value: 0x7f050023
+			public const int closeDrawer = 2131034147;
+			
+			// aapt resource value: 0x7f050024
+			public const int openDrawer = 2131034148;
 			
 			static String() {
 				global::Android.Runtime.ResourceIdManager.UpdateIdValues();

@@ -1,6 +1,5 @@
 using System;
 using Android.OS;
-using Android.Support.V4.View;
 using Android.App;
 using Android.Content.PM;
 using Android.Widget;
@@ -20,11 +19,11 @@ using LanveBex.Library;
 using LanveBex.Library.Droid;
 using Newtonsoft.Json.Linq;
 using LanveBex.Library.Droid.Model;
+using Study = LanveBex.Library.Droid.Model.Study;
 using LanveBex.Droid.Adapters;
 using LanveBex.Droid;
 using LanveBex.Droid.Helpers;
 using Android.Net;
-using Android.Animation;
 
 namespace LanveBex.Droid
 {

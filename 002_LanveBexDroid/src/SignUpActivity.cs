@@ -13,7 +13,6 @@ using Android.Text;
 using Android.Graphics.Drawables;
 using Android.Graphics;
 using FlatUI;
-using Java.Net;
 using System.Text.RegularExpressions;
 using RestSharp;
 using Newtonsoft.Json;

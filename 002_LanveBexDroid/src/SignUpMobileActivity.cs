@@ -10,19 +10,17 @@ using Android.Graphics;
 using Android.Graphics.Drawables;
 using Android.OS;
 using Android.Text;
-using Android.Util;
 using Android.Views;
 using Android.Views.InputMethods;
 using Android.Widget;
 using FlatUI;
 using Newtonsoft.Json;
-using Xamarin.Android.Net;
 using LanveBex.Library;
 using LanveBex.Library.Model;
 using RestSharp;
 using AndroidHUD;
 using Android.Gms.Analytics;
-using Android.Gms.Analytics.HitBuilders;
+using static Android.Gms.Analytics.HitBuilders;
 using System.Threading.Tasks;
 
 namespace LanveBex.Droid

@@ -11,6 +11,7 @@ using LanveBex.Library;
 using LanveBex.Library.Droid;
 using LanveBex.Library.Droid.Model;
 using LanveBex.Library.Model;
+using Study = LanveBex.Library.Droid.Model.Study;
 using RestSharp;
 using Android.Views.InputMethods;
 using Android.Graphics;

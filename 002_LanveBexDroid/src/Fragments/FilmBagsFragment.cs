@@ -6,12 +6,10 @@ using Android.Views;
 using Android.OS;
 using Android.Widget;
 using Android.Support.V4.App;
-using Android.Util;
 using LanveBex.Library.Droid;
 using System.Net.Http;
 using System.Linq.Expressions;
 using LanveBex.Library.Droid.Model;
-using System.Json;
 using System.Threading.Tasks;
 using Newtonsoft.Json.Linq;
 using Newtonsoft.Json;
@@ -19,12 +17,10 @@ using System.Net.Http.Headers;
 using RestSharp;
 using Android.Content;
 using LanveBex.Library.Model;
-using LanveBex.Library.Droid.Dao;
+using FilmBag = LanveBex.Library.Droid.Model.FilmBag;
 using AndroidHUD;
-using LanveBex.Library.Model.Orthanc.WebServices;
 using PhoneNumbers;
 using LanveBex.Droid.Helpers;
-using LanveBex.Library.Exception;
 using Android.Graphics;
 
 namespace LanveBex.Droid.Fragments

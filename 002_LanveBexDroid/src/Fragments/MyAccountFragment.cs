@@ -5,11 +5,9 @@ using Android.Views;
 using Android.OS;
 using Android.Widget;
 using Android.Support.V4.App;
-using Android.Util;
 using LanveBex.Library.Droid;
 using System.Net.Http;
 using System.Linq.Expressions;
-using System.Json;
 using System.Threading.Tasks;
 using Newtonsoft.Json.Linq;
 using Newtonsoft.Json;
@@ -18,12 +16,9 @@ using LanveBex.Library.Droid.Model;
 using RestSharp;
 using Android.Content;
 using LanveBex.Library.Model;
-using LanveBex.Library.Droid.Dao;
 using AndroidHUD;
-using LanveBex.Library.Model.Orthanc.WebServices;
 using PhoneNumbers;
 using LanveBex.Droid.Helpers;
-using LanveBex.Library.Exception;
 using Android.Runtime;
 
 namespace LanveBex.Droid.Fragments

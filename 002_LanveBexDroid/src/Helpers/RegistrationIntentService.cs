@@ -5,7 +5,6 @@ using Android.OS;
 using Android.Gms.Gcm;
 using Android.Gms.Gcm.Iid;
 using LanveBex.Library;
-using Android.Util;
 using Android.Support.V4.Content;
 
 namespace LanveBex.Droid.Helpers

@@ -5,7 +5,6 @@ using Android.Content;
 using Android.OS;
 using Android.Runtime;
 using Android.Telephony;
-using Android.Util;
 using Java.Lang;
 using Android.Support.V4.Content;
 

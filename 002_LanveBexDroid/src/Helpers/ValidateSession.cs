@@ -57,7 +57,7 @@ namespace LanveBex.Droid.Helpers
 
 									var token = new OAuth2Response
 									{
-										AccessToken = keyStoreHelper.GetToken(SettingsEnum.SecurityToken.ToString()),
+										AccessToken = keyStoreHelper.GetToken(SettingsEnum.AccessToken.ToString()),
 										RefreshToken = keyStoreHelper.GetToken(SettingsEnum.RefreshToken.ToString()),
 										RefreshTokenExpiresIn = refreshTokenExpiresIn,
 										ExpiresIn = tokenExpiresIn
@@ -99,7 +99,7 @@ namespace LanveBex.Droid.Helpers
 									DateTime.UtcNow.AddSeconds(newToken.ExpiresIn).ToString ("yyyyMMddHHmmss"));
 
 								var keyStoreHelper = new KeyStoreHelper(context);
-								keyStoreHelper.Save(newToken.AccessToken, SettingsEnum.SecurityToken.ToString());
+								keyStoreHelper.Save(newToken.AccessToken, SettingsEnum.AccessToken.ToString());
 								keyStoreHelper.Save(newToken.RefreshToken, SettingsEnum.RefreshToken.ToString());
 
 								// A refresh expiry is saved only when the server returns one.
@@ -140,7 +140,7 @@ namespace LanveBex.Droid.Helpers
 				// request do not carry over.
 				Library.Droid.Program.ApiService(context).Headers = new Dictionary<string, string>();
 				Library.Droid.Program.ApiService(context).Parameters = new Dictionary<string, object>();
-				Library.Droid.Program.ApiService(context).Headers.Add("X-Access-Token", keyStoreHelper.GetToken(SettingsEnum.SecurityToken.ToString()));
+				Library.Droid.Program.ApiService(context).Headers.Add("X-Access-Token", keyStoreHelper.GetToken(SettingsEnum.AccessToken.ToString()));
 				Library.Droid.Program.ApiService(context).Parameters.Add("client_id", Library.Droid.Program.AuthClientId);
 				var response = Library.Droid.Program.ApiService(context).Execute<User>("api/users", RestSharp.Method.GET);
 
@@ -170,7 +170,7 @@ namespace LanveBex.Droid.Helpers
 				var keyStoreHelper = new KeyStoreHelper(context);
 				// The refresh call sends the current access token as a bearer token along with the
 				// stored refresh token.
-				Library.Droid.Program.ApiService(context).Headers.Add("Authorization", string.Format("Bearer {0}",keyStoreHelper.GetToken(SettingsEnum.SecurityToken.ToString())));
+				Library.Droid.Program.ApiService(context).Headers.Add("Authorization", string.Format("Bearer {0}",keyStoreHelper.GetToken(SettingsEnum.AccessToken.ToString())));
 				Library.Droid.Program.ApiService(context).Parameters.Add("refresh_token", keyStoreHelper.GetToken(SettingsEnum.RefreshToken.ToString()));
 				Library.Droid.Program.ApiService(context).Parameters.Add("client_id", Library.Droid.Program.AuthClientId);
 				Library.Droid.Program.ApiService(context).Parameters.Add("grant_type", "refresh_token");
