@@ -173,6 +173,11 @@ namespace Android.Support.V4.Widget
         }
 
         public void SetDrawerShadow(int resId, int gravity) { }
+
+        public override IEnumerable<string> Texts()
+        {
+            return open || ChildCount == 0 ? base.Texts() : GetChildAt(0).Texts();
+        }
         public void SetDrawerListener(IDrawerListener value) { listener = value; }
         public bool IsDrawerOpen(View drawerView) { return open; }
 
