@@ -208,7 +208,7 @@ namespace LanveBex.Droid
 							client.UserAgent = LanveBex.Library.Droid.Program.UserAgent(this);
 
 							RestRequest request = new RestRequest(string.Format("oauth/activation/resend/mobile?mobile={0}&client_id={1}", HttpUtility.UrlEncode(mobileNumber), LanveBex.Library.Droid.Program.AuthClientId), Method.POST);
-							request.AddHeader("X-Access-Token", LanveBex.Library.Program.OAuth2.AccessToken);
+							request.AddHeader("X-Access-Token", LanveBex.Library.Program.OAuth2 == null ? string.Empty : LanveBex.Library.Program.OAuth2.AccessToken);
 							var response = client.Execute(request);
 
 							if ((int)response.StatusCode == 200 || (int)response.StatusCode == 204)

@@ -55,6 +55,7 @@ namespace LanveBex.Droid
         protected override void OnCreate(Bundle bundle)
         {
             base.OnCreate(bundle);
+            Program.FilmBagActivity = this;
 
             try
             {      

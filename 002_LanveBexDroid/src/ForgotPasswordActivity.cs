@@ -134,7 +134,7 @@ namespace LanveBex.Droid
           client.UserAgent = LanveBex.Library.Droid.Program.UserAgent(this);
 
           var request = new RestSharp.RestRequest(string.Format("oauth/password/forgot?usernameOrEmail={0}&client_id={1}", System.Web.HttpUtility.UrlEncode(username), LanveBex.Library.Droid.Program.AuthClientId), RestSharp.Method.POST);
-          request.AddHeader("X-Access-Token", LanveBex.Library.Program.OAuth2.AccessToken);
+          request.AddHeader("X-Access-Token", LanveBex.Library.Program.OAuth2 == null ? string.Empty : LanveBex.Library.Program.OAuth2.AccessToken);
 
           var response = client.Execute(request);
 

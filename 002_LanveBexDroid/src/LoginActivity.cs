@@ -25,6 +25,7 @@ using System.IO.Compression;
 using LanveBex.Library.Droid.Security;
 using System.Web;
 using Android.Webkit;
+using Android.Support.V4.Content;
 
 namespace LanveBex.Droid
 {
@@ -43,6 +44,7 @@ namespace LanveBex.Droid
 	    ProgressDialog pd;
 	    public string Username;
 	    Tracker tracker;
+	    BroadcastReceiver activationReceiver;
 	    protected override void OnStart()
         {
             base.OnStart();
@@ -103,6 +105,7 @@ namespace LanveBex.Droid
 
             // Stores this instance globally so that other activities can reach the login screen.
             Program.LoginActivity = this;
+            LocalBroadcastManager.GetInstance(this).RegisterReceiver(activationReceiver = new ActivationReceiver(this), new IntentFilter("loginMobileActivation"));
 
             FlatTheme theme = new FlatTheme
             {
@@ -199,6 +202,8 @@ namespace LanveBex.Droid
 	    // the first await do not reach their try/catch.
 	    async private void LoginWithAccessToken(string token)
 	    {
+	        LanveBex.Library.Program.OAuth2 = new OAuth2Response { AccessToken = token };
+	        new KeyStoreHelper(this).Save(token, SettingsEnum.AccessToken.ToString());
 	        var user = await ValidateSession.User(this);
             if (user != null)
             {
@@ -237,6 +242,30 @@ namespace LanveBex.Droid
             username.Text = "";
             password.Text = "";
     	}
+
+        protected override void OnDestroy()
+        {
+            LocalBroadcastManager.GetInstance(this).UnregisterReceiver(activationReceiver);
+            base.OnDestroy();
+        }
+
+        /// <summary>
+        /// Signs in with the token of a mobile or account activation.
+        /// </summary>
+        class ActivationReceiver : BroadcastReceiver
+        {
+            readonly LoginActivity login;
+
+            public ActivationReceiver(LoginActivity login)
+            {
+                this.login = login;
+            }
+
+            public override void OnReceive(Context context, Intent intent)
+            {
+                login.LoginWithAccessToken(intent.GetStringExtra("oauth_token"));
+            }
+        }
 
     	protected override void OnSaveInstanceState(Bundle outState)
         {
@@ -378,10 +407,10 @@ namespace LanveBex.Droid
                                         {
                                             try
                                             {
-                                                Settings.SaveUsername(this, Username);
-                                                if (!string.IsNullOrWhiteSpace(Username))
+                                                Settings.SaveUsername(this, username);
+                                                if (!string.IsNullOrWhiteSpace(username))
                                                 {
-                                                    keyStore.Save(LanveBex.Library.Program.OAuth2.AccessToken, Username);
+                                                    keyStore.Save(LanveBex.Library.Program.OAuth2.AccessToken, username);
                                                 }
                                             }
                                             catch (Exception)
@@ -481,7 +510,7 @@ namespace LanveBex.Droid
                                 {
                                     LanveBex.Library.Droid.Program.ApiService(this).Headers = new Dictionary<string, string>();
                                     LanveBex.Library.Droid.Program.ApiService(this).Parameters = new Dictionary<string, object>();
-                                    LanveBex.Library.Droid.Program.ApiService(this).Headers.Add("X-Access-Token", LanveBex.Library.Program.OAuth2.AccessToken);
+                                    LanveBex.Library.Droid.Program.ApiService(this).Headers.Add("X-Access-Token", LanveBex.Library.Program.OAuth2 == null ? string.Empty : LanveBex.Library.Program.OAuth2.AccessToken);
                                     // The username is URL-encoded because emails and mobile
                                     // numbers can contain characters such as '+' or '@' that would
                                     // otherwise corrupt the query string.

@@ -331,7 +331,7 @@ namespace LanveBex.Droid
 						RestRequest request = new RestRequest(string.Format("oauth/activation/resend/mobile?mobile={0}&client_id={1}", HttpUtility.UrlEncode(mobile), LanveBex.Library.Droid.Program.AuthClientId), Method.POST);
 						// Sends the stored OAuth2 access token, unlike the activation flow, which
 						// works from a fresh request token.
-						request.AddHeader("X-Access-Token", LanveBex.Library.Program.OAuth2.AccessToken);
+						request.AddHeader("X-Access-Token", LanveBex.Library.Program.OAuth2 == null ? string.Empty : LanveBex.Library.Program.OAuth2.AccessToken);
 						var response = client.Execute(request);
 						if ((int)response.StatusCode == 200 || (int)response.StatusCode == 204)
 						{

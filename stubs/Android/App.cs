@@ -177,7 +177,7 @@ namespace Android.App
             }
             var attribute = type.GetCustomAttribute<ActivityAttribute>() ?? new ActivityAttribute();
             var top = Phone.Current;
-            if (top != null && top.GetType() == type && attribute.LaunchMode == LaunchMode.SingleTop)
+            if (top != null && top.GetType() == type && attribute.LaunchMode == LaunchMode.SingleTop && !intent.FromOutside)
             {
                 top.Intent = intent;
                 top.OnNewIntent(intent);

@@ -210,6 +210,9 @@ namespace Android.Content
         public ActivityFlags Flags { get; private set; }
         public Bundle Extras { get; private set; }
 
+        /// <summary>Sent by another app, so it starts a new instance even of a single-top activity.</summary>
+        internal bool FromOutside { get; set; }
+
         Bundle Bundle
         {
             get

@@ -22,7 +22,7 @@ namespace Android.Host
     {
         static readonly BlockingCollection<Action> queue = new BlockingCollection<Action>();
         static readonly List<string> events = new List<string>();
-        static Thread uiThread;
+        static readonly Thread uiThread = StartLooper();
 
         public static Assembly AppAssembly { get; private set; }
         public static string AppDirectory { get; private set; }
@@ -46,11 +46,6 @@ namespace Android.Host
         {
             AppAssembly = app;
             AppDirectory = Path.GetDirectoryName(app.Location);
-            if (uiThread == null)
-            {
-                uiThread = new Thread(Loop) { IsBackground = true, Name = "main" };
-                uiThread.Start();
-            }
             Run(() =>
             {
                 var appType = app.GetTypes().FirstOrDefault(t => t.GetCustomAttribute<ApplicationAttribute>() != null && typeof(Application).IsAssignableFrom(t)) ?? typeof(Application);
@@ -76,6 +71,13 @@ namespace Android.Host
                 Clipboard = null;
             });
             lock (events) events.Clear();
+        }
+
+        static Thread StartLooper()
+        {
+            var thread = new Thread(Loop) { IsBackground = true, Name = "main" };
+            thread.Start();
+            return thread;
         }
 
         static void Loop()

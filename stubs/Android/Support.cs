@@ -218,6 +218,11 @@ namespace Android.Support.V4.Content
             lock (Phone.LocalReceivers) Phone.LocalReceivers.Add(new KeyValuePair<IntentFilter, BroadcastReceiver>(filter, receiver));
         }
 
+        public void UnregisterReceiver(BroadcastReceiver receiver)
+        {
+            lock (Phone.LocalReceivers) Phone.LocalReceivers.RemoveAll(r => r.Value == receiver);
+        }
+
         public bool SendBroadcast(Intent intent)
         {
             List<KeyValuePair<IntentFilter, BroadcastReceiver>> receivers;

@@ -127,7 +127,7 @@ namespace Android.Host
 
         public static void Open(string url)
         {
-            Phone.Run(() => Phone.Application.StartActivity(new Intent(Intent.ActionView, Android.Net.Uri.Parse(url))));
+            Phone.Run(() => Phone.Application.StartActivity(new Intent(Intent.ActionView, Android.Net.Uri.Parse(url)) { FromOutside = true }));
         }
 
         public static void Sms(string text)

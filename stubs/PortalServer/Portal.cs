@@ -97,9 +97,16 @@ namespace PortalServer
         public string BaseUrl { get; private set; }
         public Action<string> Log = Console.WriteLine;
 
-        public Portal(string seedFile = null)
+        public Portal()
         {
-            Store = Store.Load(seedFile ?? Path.Combine(AppContext.BaseDirectory, "seed.json"));
+            Reseed();
+        }
+
+        /// <summary>Forgets every change and session, and loads the seed again.</summary>
+        public void Reseed()
+        {
+            Store = Store.Load(Path.Combine(AppContext.BaseDirectory, "seed.json"));
+            sessions.Clear();
         }
 
         public void Start()

@@ -185,12 +185,12 @@ namespace LanveBex.Droid.Fragments
 
                 var response = await LanveBex.Library.Droid.Program.ApiService(Activity).ExecuteAsync<List<FilmBagCountResponse>>("api/studies/examinations/count", Method.GET);
 
-                // On a 403 the session is checked. If the check returns true, the session is
-                // cleared and the user is signed out. The finally block still runs and binds
-                // whatever rows exist.
+                // On a 403 the session is checked, refreshing an expired token. If the session
+                // cannot be restored, it is cleared and the user is signed out. The finally block
+                // still runs and binds whatever rows exist.
                 if (response.StatusCode == HttpStatusCode.Forbidden)
                 {
-                    if (await ValidateSession.Validate(_view.Context))
+                    if (!await ValidateSession.Validate(_view.Context))
                     {
                         Program.ClearSession(_view.Context);
                         AndHUD.Shared.ShowError(_view.Context, "Your session has expired. Please try again.", MaskType.Black, TimeSpan.FromSeconds(Program.ShowErrorSeconds), () =>

@@ -1,0 +1,91 @@
+using System;
+using System.Linq;
+using Android.Host;
+using LanveBex.Droid;
+using PortalServer;
+using Xunit;
+
+[assembly: CollectionBehavior(DisableTestParallelization = true)]
+
+namespace LanveBex.Tests
+{
+    /// <summary>
+    /// The portal stand-in, started once for a test class.
+    /// </summary>
+    public class PortalFixture : IDisposable
+    {
+        public readonly Portal Portal = new Portal();
+
+        public PortalFixture()
+        {
+            Portal.Log = line => { };
+            Portal.Start();
+        }
+
+        public void Dispose()
+        {
+            Portal.Dispose();
+        }
+    }
+
+    /// <summary>
+    /// Boots the app on the phone stand-in from a cleared session, as the Device program does,
+    /// against a freshly seeded portal.
+    /// </summary>
+    public abstract class AppTest : IClassFixture<PortalFixture>
+    {
+        protected readonly Portal Portal;
+        int mark;
+
+        protected AppTest(PortalFixture fixture)
+        {
+            Portal = fixture.Portal;
+            Portal.Reseed();
+            Phone.Reset();
+            LanveBex.Library.Program.APIServer = Portal.BaseUrl;
+            LanveBex.Library.Program.WebServer = Portal.BaseUrl;
+            LanveBex.Library.Program.DeviceApiServer = Portal.BaseUrl;
+            LanveBex.Library.Program.ForgotPasswordLink = Portal.BaseUrl + "?forgot=true";
+            LanveBex.Library.Program.ClearTokens();
+            LanveBex.Library.Droid.Program.ClearCurrentDetails();
+            LanveBex.Library.Droid.Program.CurrentFilmBag = null;
+            Phone.Boot(typeof(LoginActivity).Assembly);
+            Expect("screen: LoginActivity");
+        }
+
+        /// <summary>Waits for the next event that contains the text and returns it.</summary>
+        protected string Expect(string text)
+        {
+            var found = Phone.WaitFor(text, mark);
+            Assert.True(found != null, "Expected '" + text + "' after:\n" + string.Join("\n", Phone.Events.Skip(mark)));
+            mark = Phone.Events.LastIndexOf(found) + 1;
+            return found;
+        }
+
+        protected void SignIn(string username, string password)
+        {
+            User.Type("usernameEditText", username);
+            User.Type("passwordEditText", password);
+            User.Tap("loginButton");
+        }
+
+        protected void SignInToFilmBags()
+        {
+            SignIn("jane@example.com", "Passw0rd!");
+            Expect("screen: HomeActivity");
+            Expect("progress done: Getting Film Bags");
+        }
+
+        protected static string Text(string viewId)
+        {
+            string text = null;
+            Phone.Run(() => text = ((Android.Widget.TextView)Phone.Screen.FindViewById(Phone.ResourceId("Id", viewId))).Text);
+            return text;
+        }
+
+        protected Account Account(string username)
+        {
+            lock (Portal.Store.Sync) return Portal.Store.FindUser(username);
+        }
+    }
+}
