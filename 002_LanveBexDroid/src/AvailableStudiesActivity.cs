@@ -311,7 +311,7 @@ namespace LanveBex.Droid
             {
 				try
 				{
-					RestRequest request = new RestRequest("api/studies/subscribe/study?client_id={clientId}&study={study}", Method.POST);
+					RestRequest request = new RestRequest(Method.POST) { Resource = "api/studies/subscribe/study?client_id={clientId}&study={study}" };
 					request.AddUrlSegment("clientId", LanveBex.Library.Droid.Program.AuthClientId);
 					request.AddUrlSegment("study", item.StudyInstanceUid);
 					request.AddHeader("X-Access-Token", LanveBex.Library.Program.OAuth2.AccessToken);

@@ -162,7 +162,7 @@ namespace LanveBex.Droid
 					RestClient client = new RestClient(LanveBex.Library.Program.APIServer);	
 					client.UserAgent = LanveBex.Library.Droid.Program.UserAgent(this);
 
-					RestRequest request = new RestRequest("api/users?client_id={clientId}", Method.GET);
+					RestRequest request = new RestRequest(Method.GET) { Resource = "api/users?client_id={clientId}" };
 					request.AddUrlSegment("clientId", LanveBex.Library.Droid.Program.AuthClientId);
 					request.AddHeader("X-Access-Token", LanveBex.Library.Program.OAuth2.AccessToken);
 					IRestResponse response = client.Execute(request);
@@ -304,7 +304,7 @@ namespace LanveBex.Droid
 					RestClient client = new RestClient(LanveBex.Library.Program.APIServer);	
 					client.UserAgent = LanveBex.Library.Droid.Program.UserAgent(this);
 
-					RestRequest request = new RestRequest("api/users/email?client_id={clientId}", Method.POST);
+					RestRequest request = new RestRequest(Method.POST) { Resource = "api/users/email?client_id={clientId}" };
 					request.AddUrlSegment("clientId", LanveBex.Library.Droid.Program.AuthClientId);
 					// All three values are trimmed, matching what was validated, so stray spaces
 					// are never sent.

@@ -193,7 +193,7 @@ namespace LanveBex.Droid
                     var client = new RestClient(Library.Program.APIServer);
                     client.UserAgent = Library.Droid.Program.UserAgent(this);
 
-                    var request = new RestRequest("api/users/password?client_id={clientId}", Method.POST);
+                    var request = new RestRequest(Method.POST) { Resource = "api/users/password?client_id={clientId}" };
                     request.AddUrlSegment("clientId", Library.Droid.Program.AuthClientId);
                     // Validation compares trimmed text, but the body sends the fields untrimmed,
                     // so surrounding spaces reach the server as typed.

@@ -355,7 +355,7 @@ namespace LanveBex.Droid
                     client.UserAgent = LanveBex.Library.Droid.Program.UserAgent(this);
 					
 					// AUTHORIZED METHOD
-                    var request = new RestRequest("api/shares?id={id}&username={username}&type={type}&option={option}&uses={uses}&days={days}&dateFrom={dateFrom}&dateTo={dateTo}&client_id={clientId}", Method.POST);
+                    var request = new RestRequest(Method.POST) { Resource = "api/shares?id={id}&username={username}&type={type}&option={option}&uses={uses}&days={days}&dateFrom={dateFrom}&dateTo={dateTo}&client_id={clientId}" };
                     request.AddUrlSegment("clientId", LanveBex.Library.Droid.Program.AuthClientId);
                     request.AddUrlSegment("id", LanveBex.Library.Droid.Program.CurrentStudy.GUID.ToString());
                     request.AddUrlSegment("username", string.Empty);
@@ -535,7 +535,7 @@ namespace LanveBex.Droid
 			try
 			{
 				// AUTHORIZED METHOD
-				var request = new RestRequest("api/users?client_id={clientId}", Method.GET);
+				var request = new RestRequest(Method.GET) { Resource = "api/users?client_id={clientId}" };
 				request.AddUrlSegment("clientId", LanveBex.Library.Droid.Program.AuthClientId);
 				request.AddHeader("X-Access-Token", LanveBex.Library.Program.OAuth2.AccessToken);
 

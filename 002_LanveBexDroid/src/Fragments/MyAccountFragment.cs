@@ -131,7 +131,7 @@ namespace LanveBex.Droid.Fragments
 				{
 					var client = new RestClient(LanveBex.Library.Program.APIServer);
 					client.UserAgent = LanveBex.Library.Droid.Program.UserAgent(_view.Context);
-					var request = new RestRequest("api/users?client_id={clientId}", Method.GET);
+					var request = new RestRequest(Method.GET) { Resource = "api/users?client_id={clientId}" };
 					request.AddUrlSegment("clientId", Library.Droid.Program.AuthClientId);
 					request.AddHeader("X-Access-Token", LanveBex.Library.Program.OAuth2.AccessToken);
 					var response = client.Execute(request);
