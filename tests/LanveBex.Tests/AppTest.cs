@@ -1,4 +1,5 @@
 using System;
+using System.Collections.Generic;
 using System.Linq;
 using Android.Host;
 using LanveBex.Droid;
@@ -81,6 +82,25 @@ namespace LanveBex.Tests
             string text = null;
             Phone.Run(() => text = ((Android.Widget.TextView)Phone.Screen.FindViewById(Phone.ResourceId("Id", viewId))).Text);
             return text;
+        }
+
+        /// <summary>The position a tap reports for the first row of a list that reads the text.</summary>
+        protected static int Row(string viewId, string text)
+        {
+            int position = -1;
+            Phone.Run(() =>
+            {
+                var list = (Android.Widget.ListView)Phone.Screen.FindViewById(Phone.ResourceId("Id", viewId));
+                position = list.Rows.First(r => r.Value.Texts().Any(t => t.Contains(text))).Key;
+            });
+            return position;
+        }
+
+        protected static Dictionary<string, string> Extras(params string[] pairs)
+        {
+            var extras = new Dictionary<string, string>();
+            for (int i = 0; i < pairs.Length; i += 2) extras[pairs[i]] = pairs[i + 1];
+            return extras;
         }
 
         protected Account Account(string username)
