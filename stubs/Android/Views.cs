@@ -92,10 +92,22 @@ namespace Android.Views
             return FindViewById(id) as T;
         }
 
+        static View focused;
+
+        /// <summary>
+        /// A tap: a text field that has no focus takes it (as on a touch screen, without a click);
+        /// anything else is clicked.
+        /// </summary>
         public virtual bool PerformClick()
         {
-            var focus = FocusChange;
-            if (focus != null) focus(this, new FocusChangeEventArgs(true));
+            if (this is EditText && focused != this)
+            {
+                var old = focused;
+                focused = this;
+                if (old != null && old.FocusChange != null) old.FocusChange(old, new FocusChangeEventArgs(false));
+                if (FocusChange != null) FocusChange(this, new FocusChangeEventArgs(true));
+                return true;
+            }
             var click = Click;
             if (click != null) click(this, EventArgs.Empty);
             return click != null;
