@@ -311,7 +311,7 @@ namespace Android.Widget
 
         public override View FindViewById(int id)
         {
-            return Id == id ? this : null;
+            return Id == id ? this : rows.Select(r => r.FindViewById(id)).FirstOrDefault(v => v != null);
         }
 
         public override IEnumerable<string> Texts()

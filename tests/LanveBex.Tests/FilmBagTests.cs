@@ -137,6 +137,132 @@ namespace LanveBex.Tests
             Expect("page:  | Result is locked Your doctor has not yet released this result.");
         }
 
+        [Fact]
+        public void QuickShareCreatesCodesByUsesOrDateRange()
+        {
+            OpenCityBag();
+            Choose("XR Chest PA", "Quick Share");
+            Expect("screen: QuickShareActivity");
+            Assert.Equal("7", Text("quickShareNumberOfDays"));
+            User.Type("quickShareNumberOfDays", "");
+            User.Tap("quickShareShareButton");
+            Expect("error: No parameters have been entered.");
+
+            User.Type("quickShareNumberOfUses", "2");
+            User.Tap("quickShareShareButton");
+            var code = Expect("dialog: Quick Access Code | Send the access code").Split('\n').Last().Split(' ')[0];
+            User.Press("OK");
+            Expect("How would you like to distribute the code (" + code + ")?");
+            User.Press("Copy");
+            User.Press("OK");
+            Expect("clipboard: " + code);
+            lock (Portal.Store.Sync) Assert.Equal(2, Portal.Store.ShareCodes.Single(c => c.Code == code).MaxUses);
+
+            Expect("progress done: Getting scans");
+            Choose("XR Chest PA", "Quick Share");
+            Expect("screen: QuickShareActivity");
+            User.Type("quickShareNumberOfDays", "");
+            User.Date("quickShareDateFrom", "20/12/2026");
+            User.Date("quickShareDateTo", "10/12/2026");
+            User.Tap("quickShareShareButton");
+            Expect("error: Start date cannot be after end date.");
+            User.Date("quickShareDateTo", "30/12/2026");
+            User.Tap("quickShareShareButton");
+            code = Expect("dialog: Quick Access Code | Send the access code").Split('\n').Last().Split(' ')[0];
+            User.Press("OK");
+            User.Press("Email");
+            Expect("chooser: Email | message/rfc822 | Jane would like to share their scan with you.");
+            lock (Portal.Store.Sync) Assert.Equal(new DateTime(2026, 12, 30), Portal.Store.ShareCodes.Single(c => c.Code == code).To);
+        }
+
+        string ShareCode(int uses)
+        {
+            lock (Portal.Store.Sync)
+            {
+                var code = new PortalServer.ShareCode { Code = Portal.Store.NewShareCode(), Study = Portal.Store.Studies[0], MaxUses = uses };
+                Portal.Store.ShareCodes.Add(code);
+                return code.Code;
+            }
+        }
+
+        [Fact]
+        public void SharedScansOpenByCodeFromLogin()
+        {
+            var code = ShareCode(1);
+            User.Tap("requestForPasswordButton");
+            Expect("screen: FastXRaysActivity");
+            User.Tap("quickAccessButton");
+            Expect("error: Quick share code cannot be empty.");
+            User.Type("quickAccess", "ABC");
+            User.Tap("quickAccessButton");
+            Expect("error: Quick share code must be 8 characters long.");
+            User.Type("quickAccess", code);
+            User.Tap("quickAccessButton");
+            Expect("screen: SeriesActivity \"Accessed via Quick Access Code\"");
+            Assert.True(SpinUntilScreen("PA - (1) / Modality: CR / No of Images: 2 / (image 160x120)"));
+            User.Item("lvSeriesList", 1);
+            Assert.True(SpinUntilScreen("Image 1 of 3\n  (image 320x240)"));
+
+            User.Back();
+            User.Back();
+            Expect("screen: FastXRaysActivity");
+            User.Tap("quickAccessButton");
+            Expect("error: This quick share code has been used up.");
+        }
+
+        [Fact]
+        public void SharedScansOpenByCodeFromHome()
+        {
+            SignInToFilmBags();
+            User.Item("drawerList", 2);
+            Expect("fragment: FastXRaysFragment");
+            User.Type("txtQuickAccess", "ZZZZZZZZ");
+            User.Tap("btnSubmitQuickAccessRequest");
+            Expect("error: This quick share code is not valid.");
+            User.Type("txtQuickAccess", ShareCode(0));
+            User.Tap("btnSubmitQuickAccessRequest");
+            Expect("screen: SeriesActivity \"Accessed via Quick Access Code\"");
+            Assert.True(SpinUntilScreen("Lateral - (2)"));
+        }
+
+        [Fact]
+        public void ScansAreAddedByDetailsOrFromTheAvailableList()
+        {
+            OpenCityBag();
+            User.Menu("Add");
+            Expect("screen: SubscribeActivity");
+            User.Type("OrgCode", "HARBOUR");
+            User.Type("PatientID", "H-77");
+            User.Type("AccTextNumber", "HAR9999");
+            User.Date("DOB", "12/03/1985");
+            User.Tap("register");
+            Expect("error: No scan matches the details entered.");
+            User.Type("AccTextNumber", "HAR2002");
+            User.Tap("register");
+            Expect("dialog: Success | The specified scan has been added to your film bag.");
+            lock (Portal.Store.Sync) Assert.NotNull(Portal.Store.Studies.Single(s => s.Accession == "HAR2002").FilmBag);
+
+            User.Press("OK");
+            Expect("screen: FilmBagActivity");
+            User.Menu("Add");
+            Expect("screen: SubscribeActivity");
+            User.Menu("Available Scans");
+            Expect("screen: AvailableStudiesActivity");
+            Assert.True(SpinUntilScreen("Total Scans: 2"));
+            User.Menu("Add");
+            Expect("error: You must select at least one scan to add.");
+            User.Tap("StudySelectRow");
+            User.Menu("Add");
+            Expect("dialog: Success | Selected scan(s) have been queued for adding to your film bag.");
+            User.Press("OK");
+            Assert.True(SpinUntilScreen("Total Scans: 1"));
+            Expect("progress done: Getting scans");
+            User.Back();
+            User.Back();
+            Expect("screen: FilmBagActivity");
+            Assert.True(SpinUntilScreen("XR Right Ankle"));
+        }
+
         bool SpinUntilScreen(string text)
         {
             bool found = System.Threading.SpinWait.SpinUntil(() => User.Screen().Contains(text), 5000);
