@@ -33,7 +33,7 @@ namespace LanveBex.Tests
     /// Boots the app on the phone stand-in from a cleared session, as the Device program does,
     /// against a freshly seeded portal.
     /// </summary>
-    public abstract class AppTest : IClassFixture<PortalFixture>
+    public abstract class AppTest : IClassFixture<PortalFixture>, IDisposable
     {
         protected readonly Portal Portal;
         int mark;
@@ -52,6 +52,13 @@ namespace LanveBex.Tests
             LanveBex.Library.Droid.Program.CurrentFilmBag = null;
             Phone.Boot(typeof(LoginActivity).Assembly);
             Expect("screen: LoginActivity");
+        }
+
+        /// <summary>No exception may escape the app's code on the UI thread.</summary>
+        public void Dispose()
+        {
+            Phone.Settle();
+            Assert.DoesNotContain(Phone.Events, e => e.StartsWith("crash:"));
         }
 
         /// <summary>Waits for the next event that contains the text and returns it.</summary>
