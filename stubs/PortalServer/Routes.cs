@@ -13,7 +13,6 @@ namespace PortalServer
     {
         Reply Route(Call c)
         {
-            if (c.Path.Length == 0) return Reply.Page("Imaging Portal", c["forgot"] == "true" ? "<p>Forgot your password? Enter your email address.</p>" : "");
             if (c.Is("GET", "logos", "*", "*")) return Logo(c);
             if (c.Path[0] == "auth" || c.Path[0] == "my" || (c.Path.Length == 1 && c.Path[0].StartsWith("am-"))) return Web(c);
 
