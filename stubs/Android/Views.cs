@@ -79,6 +79,8 @@ namespace Android.Views
         public IBinder WindowToken { get { return null; } }
 
         public event EventHandler Click;
+
+        protected bool Clickable { get { return Click != null; } }
         public event EventHandler<FocusChangeEventArgs> FocusChange;
         public event EventHandler<KeyEventArgs> KeyPress;
 

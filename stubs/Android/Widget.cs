@@ -69,6 +69,7 @@ namespace Android.Widget
 
         public override IEnumerable<string> Texts()
         {
+            if (Clickable && Id != 0) return new[] { Phone.ResourceName("Id", Id) + ": [" + Text + "]" };
             return string.IsNullOrEmpty(Text) ? new string[0] : new[] { Text };
         }
     }
@@ -78,6 +79,12 @@ namespace Android.Widget
         public EditText(Context context) : base(context)
         {
         }
+
+        /// <summary>A field shows its id, so the user knows what to type into.</summary>
+        public override IEnumerable<string> Texts()
+        {
+            return new[] { Phone.ResourceName("Id", Id) + ": " + Text };
+        }
     }
 
     public class Button : TextView
@@ -85,6 +92,7 @@ namespace Android.Widget
         public Button(Context context) : base(context)
         {
         }
+
     }
 
     public class CompoundButton : Button
@@ -117,7 +125,7 @@ namespace Android.Widget
 
         public override IEnumerable<string> Texts()
         {
-            return new[] { (Checked ? "[x] " : "[ ] ") + Text };
+            return new[] { Phone.ResourceName("Id", Id) + ": " + (Checked ? "[x] " : "[ ] ") + Text };
         }
 
         public class CheckedChangeEventArgs : EventArgs

@@ -212,15 +212,25 @@ namespace LanveBex.Tests
             User.Push("Your scan is ready");
             Expect("notification: My Film Bag | Your scan is ready");
 
-            Assert.True(System.Threading.SpinWait.SpinUntil(() => !string.IsNullOrEmpty(LanveBex.Library.Program.DeviceToken), 5000));
+            SignInToFilmBags();
+            var account = Account("jane@example.com");
+            Assert.True(SpinUntilTokens(account));
             var first = LanveBex.Library.Program.DeviceToken;
+
             User.TokenRefresh();
             Assert.True(System.Threading.SpinWait.SpinUntil(() => LanveBex.Library.Program.DeviceToken != first, 5000));
             Assert.Equal(first, LanveBex.Library.Program.OldDeviceToken);
+            User.Item("drawerList", 0);
+            Expect("fragment: FilmBagsFragment");
+            Assert.True(SpinUntilTokens(account));
+        }
 
-            SignInToFilmBags();
-            var account = Account("jane@example.com");
-            Assert.True(System.Threading.SpinWait.SpinUntil(() => { lock (Portal.Store.Sync) return account.DeviceTokens.SequenceEqual(new[] { LanveBex.Library.Program.DeviceToken }); }, 5000));
+        bool SpinUntilTokens(PortalServer.Account account)
+        {
+            return System.Threading.SpinWait.SpinUntil(() =>
+            {
+                lock (Portal.Store.Sync) return account.DeviceTokens.SequenceEqual(new[] { LanveBex.Library.Program.DeviceToken });
+            }, 5000);
         }
     }
 }
