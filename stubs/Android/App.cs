@@ -18,7 +18,6 @@ namespace Android.App
     public class ActivityAttribute : Attribute
     {
         public string Label { get; set; }
-        public bool MainLauncher { get; set; }
         public bool AlwaysRetainTaskState { get; set; }
         public LaunchMode LaunchMode { get; set; }
         public ScreenOrientation ScreenOrientation { get; set; }
@@ -286,8 +285,6 @@ namespace Android.App
 
     public abstract class Service : ContextWrapper
     {
-        internal void Attach(Application application) { }
-
         internal virtual void Deliver(Intent intent) { }
     }
 
@@ -500,11 +497,9 @@ namespace Android.App
 
     public class PendingIntent : Java.Lang.Object
     {
-        public Intent Intent { get; private set; }
-
         public static PendingIntent GetActivity(Context context, int requestCode, Intent intent, PendingIntentFlags flags)
         {
-            return new PendingIntent { Intent = intent };
+            return new PendingIntent();
         }
     }
 
@@ -512,7 +507,6 @@ namespace Android.App
     {
         public string Title;
         public string Text;
-        public PendingIntent ContentIntent;
 
         public class Builder : Java.Lang.Object
         {
@@ -526,18 +520,15 @@ namespace Android.App
             public Builder SetContentTitle(string title) { notification.Title = title; return this; }
             public Builder SetContentText(string text) { notification.Text = text; return this; }
             public Builder SetAutoCancel(bool autoCancel) { return this; }
-            public Builder SetContentIntent(PendingIntent intent) { notification.ContentIntent = intent; return this; }
+            public Builder SetContentIntent(PendingIntent intent) { return this; }
             public Notification Build() { return notification; }
         }
     }
 
     public class NotificationManager : Java.Lang.Object
     {
-        public static readonly List<Notification> Posted = new List<Notification>();
-
         public void Notify(int id, Notification notification)
         {
-            lock (Posted) Posted.Add(notification);
             Phone.Log("notification: " + notification.Title + " | " + notification.Text);
         }
     }

@@ -20,8 +20,7 @@ namespace Android.Content
     [Flags]
     public enum ActivityFlags
     {
-        ClearTop = 0x4000000,
-        NewTask = 0x10000000
+        ClearTop = 0x4000000
     }
 
     public abstract class Context : Java.Lang.Object
@@ -31,7 +30,6 @@ namespace Android.Content
         public const string NotificationService = "notification";
         public const string ConnectivityService = "connectivity";
 
-        public virtual Context ApplicationContext { get { return Phone.Application; } }
         public virtual string PackageName { get { return (string)Phone.Manifest.Attribute("package"); } }
         public virtual PM.PackageManager PackageManager { get { return new PM.PackageManager(); } }
         public virtual Res.Resources Resources { get { return new Res.Resources(); } }
@@ -47,12 +45,10 @@ namespace Android.Content
             Phone.Post(() => Activity.Launch(intent));
         }
 
-        public virtual ComponentName StartService(Intent intent)
+        public virtual void StartService(Intent intent)
         {
             var service = (Service)Activator.CreateInstance(intent.ComponentType, true);
-            service.Attach(Phone.Application);
             service.Deliver(intent);
-            return null;
         }
 
         public virtual Java.Lang.Object GetSystemService(string name)
@@ -99,10 +95,6 @@ namespace Android.Content
         }
     }
 
-    public class ComponentName : Java.Lang.Object
-    {
-    }
-
     public interface IDialogInterface
     {
         void Dismiss();
@@ -129,7 +121,6 @@ namespace Android.Content
         ISharedPreferencesEditor PutString(string key, string value);
         ISharedPreferencesEditor Remove(string key);
         bool Commit();
-        void Apply();
     }
 
     /// <summary>
@@ -168,8 +159,6 @@ namespace Android.Content
         }
 
         public bool Commit() { return true; }
-
-        public void Apply() { }
     }
 
     public class Intent : Java.Lang.Object
@@ -235,11 +224,6 @@ namespace Android.Content
         public string GetStringExtra(string name)
         {
             return Extras == null ? null : Extras.GetString(name);
-        }
-
-        public bool GetBooleanExtra(string name, bool defaultValue)
-        {
-            return Extras == null ? defaultValue : Extras.GetBoolean(name, defaultValue);
         }
 
         public Intent SetType(string type)
@@ -388,11 +372,6 @@ namespace Android.Content.Res
         {
             return Android.Graphics.Color.Transparent;
         }
-
-        public string GetString(int id)
-        {
-            return Phone.GetString(Phone.ResourceName("String", id));
-        }
     }
 
     /// <summary>
@@ -424,19 +403,11 @@ namespace Android.OS
             return values.TryGetValue(key, out value) ? value as string : null;
         }
 
-        public bool GetBoolean(string key, bool defaultValue)
-        {
-            object value;
-            return values.TryGetValue(key, out value) && value is bool ? (bool)value : defaultValue;
-        }
-
         public Java.Lang.Object Get(string key)
         {
             object value;
             return values.TryGetValue(key, out value) ? Java.Lang.Object.Wrap(value) : null;
         }
-
-        public ICollection<string> KeySet() { return values.Keys; }
     }
 
     public class Message : Java.Lang.Object

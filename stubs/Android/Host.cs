@@ -200,14 +200,6 @@ namespace Android.Host
             return Path.Combine(new[] { AppDirectory }.Concat(parts).ToArray());
         }
 
-        public static string GetString(string name)
-        {
-            var file = AppFile("Resources", "values", "strings.xml");
-            if (!File.Exists(file)) return null;
-            var element = XDocument.Load(file).Root.Elements("string").FirstOrDefault(e => (string)e.Attribute("name") == name);
-            return element == null ? null : element.Value;
-        }
-
         public static XElement Manifest
         {
             get { return XDocument.Load(AppFile("Properties", "AndroidManifest.xml")).Root; }
@@ -241,9 +233,7 @@ namespace Android.Host
                     }
                     else if (typeof(Service).IsAssignableFrom(type))
                     {
-                        var service = (Service)Activator.CreateInstance(type, true);
-                        service.Attach(Application);
-                        service.Deliver(intent);
+                        ((Service)Activator.CreateInstance(type, true)).Deliver(intent);
                     }
                 }
                 foreach (var pair in Receivers.ToList())

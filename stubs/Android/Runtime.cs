@@ -69,11 +69,6 @@ namespace Java.Lang
             handle = Register(this);
         }
 
-        public Object(IntPtr handle, Android.Runtime.JniHandleOwnership transfer)
-        {
-            this.handle = Register(this);
-        }
-
         internal object Value { get; set; }
 
         public IntPtr Handle

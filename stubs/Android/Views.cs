@@ -115,15 +115,6 @@ namespace Android.Views
             return click != null;
         }
 
-        public bool DispatchKey(KeyEvent e)
-        {
-            var handler = KeyPress;
-            if (handler == null) return false;
-            var args = new KeyEventArgs(e);
-            handler(this, args);
-            return args.Handled;
-        }
-
         public void SetBackgroundColor(Android.Graphics.Color color) { }
         public void SetPadding(int left, int top, int right, int bottom) { }
         public void RefreshDrawableState() { }
@@ -242,8 +233,7 @@ namespace Android.Views
             var text = view as TextView;
             if (text != null)
             {
-                text.Text = Value((string)element.Attribute(android + "text"));
-                text.Hint = Value((string)element.Attribute(android + "hint"));
+                text.Text = (string)element.Attribute(android + "text");
             }
             var group = view as ViewGroup;
             if (group != null)
@@ -251,12 +241,6 @@ namespace Android.Views
                 foreach (var child in element.Elements()) group.AddView(Create(child));
             }
             return view;
-        }
-
-        static string Value(string value)
-        {
-            if (value != null && value.StartsWith("@string/")) return Phone.GetString(value.Substring(8));
-            return value;
         }
 
         static Type ViewType(string name)
