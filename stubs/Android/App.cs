@@ -187,29 +187,15 @@ namespace Android.App
             activity.Application = Phone.Application;
             activity.Title = attribute.Label;
             lock (Phone.Activities) Phone.Activities.Add(activity);
-            if (top != null && top.Resumed)
-            {
-                top.Resumed = false;
-                top.OnPause();
-            }
+            if (top != null) top.Pause();
             activity.OnCreate(null);
             if (!activity.IsFinishing)
             {
-                activity.Started = true;
-                activity.OnStart();
-                activity.AfterStart();
+                activity.Start();
                 activity.OnPostCreate(null);
-                activity.Resumed = true;
-                activity.OnResume();
-                activity.AfterResume();
-                Phone.Log("screen: " + activity.Describe());
+                activity.Resume();
             }
-            if (top != null && top.Started && Phone.Current != top)
-            {
-                top.Started = false;
-                top.OnStop();
-                top.AfterStop();
-            }
+            if (top != null && Phone.Current != top) top.Stop();
         }
 
         static void Leave(Intent intent)
@@ -244,35 +230,50 @@ namespace Android.App
             var below = Phone.Current;
             if (wasTop && below != null && !below.Resumed)
             {
-                if (!below.Started)
-                {
-                    below.Started = true;
-                    below.OnRestart();
-                    below.OnStart();
-                    below.AfterStart();
-                }
-                below.Resumed = true;
-                below.OnResume();
-                below.AfterResume();
-                Phone.Log("screen: " + below.Describe());
+                if (!below.Started) below.OnRestart();
+                below.Start();
+                below.Resume();
             }
+        }
+
+        void Start()
+        {
+            if (Started) return;
+            Started = true;
+            OnStart();
+            AfterStart();
+        }
+
+        /// <summary>Brings the activity to the front; the user now sees it.</summary>
+        void Resume()
+        {
+            Resumed = true;
+            OnResume();
+            AfterResume();
+            Phone.Log("screen: " + Describe());
+        }
+
+        void Pause()
+        {
+            if (!Resumed) return;
+            Resumed = false;
+            OnPause();
+        }
+
+        void Stop()
+        {
+            if (!Started) return;
+            Started = false;
+            OnStop();
+            AfterStop();
         }
 
         internal void Destroy()
         {
             if (Destroyed) return;
             IsFinishing = true;
-            if (Resumed)
-            {
-                Resumed = false;
-                OnPause();
-            }
-            if (Started)
-            {
-                Started = false;
-                OnStop();
-                AfterStop();
-            }
+            Pause();
+            Stop();
             Destroyed = true;
             OnDestroy();
         }
