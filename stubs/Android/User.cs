@@ -163,6 +163,8 @@ namespace Android.Host
                 if (current != null)
                 {
                     foreach (var line in current.ContentView.Texts()) text.AppendLine("  " + line.Replace("\r\n", " / ").Replace("\n", " / "));
+                    var titles = current.BuildMenu().Items.Where(i => i.IsVisible).Select(i => i.Title).ToList();
+                    if (titles.Count > 0) text.AppendLine("  menu: " + string.Join(" / ", titles));
                 }
                 foreach (var dialog in Phone.Dialogs) text.AppendLine(dialog.Describe());
                 result = text.ToString().TrimEnd();

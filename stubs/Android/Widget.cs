@@ -317,7 +317,8 @@ namespace Android.Widget
 
         public override IEnumerable<string> Texts()
         {
-            return Rows.Select(r => "[" + r.Key + "] " + string.Join(" / ", r.Value.Texts()));
+            var rows = Rows.Select(r => "[" + r.Key + "] " + string.Join(" / ", r.Value.Texts()));
+            return Id == 0 ? rows : new[] { Phone.ResourceName("Id", Id) + ":" }.Concat(rows);
         }
     }
 }

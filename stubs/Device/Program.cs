@@ -14,7 +14,7 @@ namespace Device
     /// </summary>
     public static class Program
     {
-        const string Help = "commands: type <viewId> <text> | tap <viewId> | item <viewId> <position> | menu <title> | up | back | press <button> | choose <item> | date <viewId> <dd/MM/yyyy> | start <ActivityOrFragment> [key=value...] | open <url> | sms <text> | push <text> | tokenrefresh | screen | quit";
+        const string Help = "commands: type <viewId> <text> | tap <viewId> | item <viewId> <position> | menu <title> | up | back | press <button> | choose <item> | date <viewId> <dd/MM/yyyy> | start <ActivityOrFragment> [key=value...] | open <url> | sms <text> | push <text> | tokenrefresh | network wifi|mobile|none | screen | quit";
 
         public static void Main(string[] args)
         {
@@ -82,6 +82,7 @@ namespace Device
                 case "sms": User.Sms(all); break;
                 case "push": User.Push(all); break;
                 case "tokenrefresh": User.TokenRefresh(); break;
+                case "network": Phone.Network = first == "none" ? (Android.Net.ConnectivityType?)null : (Android.Net.ConnectivityType)Enum.Parse(typeof(Android.Net.ConnectivityType), first, true); break;
                 case "screen": Console.WriteLine(User.Screen()); break;
                 default: Console.WriteLine("! unknown command '" + command + "'; " + Help); break;
             }
