@@ -36,6 +36,12 @@ namespace Android.Host
             }
         }
 
+        /// <summary>The options menu items the user sees now: the ones `menu` can pick and `screen` lists.</summary>
+        static IEnumerable<IMenuItem> ShownMenu(Activity activity)
+        {
+            return activity.BuildMenu().Items.Where(i => i.IsVisible);
+        }
+
         public static void Type(string viewId, string text)
         {
             Phone.Run(() =>
@@ -66,7 +72,7 @@ namespace Android.Host
             Phone.Run(() =>
             {
                 var activity = Current;
-                var item = activity.BuildMenu().Items.FirstOrDefault(i => i.IsVisible && string.Equals(i.Title, title, StringComparison.OrdinalIgnoreCase));
+                var item = ShownMenu(activity).FirstOrDefault(i => string.Equals(i.Title, title, StringComparison.OrdinalIgnoreCase));
                 if (item == null) throw new ArgumentException("No menu item '" + title + "'.");
                 activity.OnOptionsItemSelected(item);
             });
@@ -163,7 +169,7 @@ namespace Android.Host
                 if (current != null)
                 {
                     foreach (var line in current.ContentView.Texts()) text.AppendLine("  " + line.Replace("\r\n", " / ").Replace("\n", " / "));
-                    var titles = current.BuildMenu().Items.Where(i => i.IsVisible).Select(i => i.Title).ToList();
+                    var titles = ShownMenu(current).Select(i => i.Title).ToList();
                     if (titles.Count > 0) text.AppendLine("  menu: " + string.Join(" / ", titles));
                 }
                 foreach (var dialog in Phone.Dialogs) text.AppendLine(dialog.Describe());
