@@ -144,11 +144,9 @@ namespace LanveBex.Droid
 							studies = new List<LanveBex.Library.Droid.Model.Study>();
 							studies = JsonConvert.DeserializeObject<List<LanveBex.Library.Droid.Model.Study>>(response.Content);
 						
-							// The adapter's items are replaced from the worker thread, before the
-							// adapter is attached on the UI thread.
-							listAdapter.items = studies;
-
 							RunOnUiThread(() => {
+								// The items are replaced on the UI thread, as the adapter is attached.
+								listAdapter.items = studies;
 								FindViewById<ListView>(Resource.Id.listViewStudies).Adapter = listAdapter;
 
 								FindViewById<TextView>(Resource.Id.textViewNumberOfScans).Text = "Total Scans: " + studies.Count;
@@ -197,6 +195,7 @@ namespace LanveBex.Droid
 				}
 				catch (Exception ex)
 				{	
+					RunOnUiThread(() => AndHUD.Shared.ShowError(this, "Unable to retrieve available scans from server.\r\nPlease check connection and try again.", MaskType.Black, TimeSpan.FromSeconds(LanveBex.Library.Droid.Program.ShowErrorSeconds), () => AndHUD.Shared.Dismiss(this), () => AndHUD.Shared.Dismiss(this)));
 				}
 				finally
 				{
@@ -280,10 +279,10 @@ namespace LanveBex.Droid
 		#region Methods
 
 		/// <summary>
-		/// Sends one POST per selected study on the calling thread, which is the UI thread when
-		/// started from the Add menu item. An empty selection shows an error and sends nothing.
+		/// Sends one POST per selected study off the UI thread, then reports on it. An empty
+		/// selection shows an error and sends nothing.
 		/// </summary>
-		public void Subscribe() 
+		public async void Subscribe() 
         {
 			if (selectedItems.Count < 1)
             {
@@ -315,7 +314,7 @@ namespace LanveBex.Droid
 					request.AddUrlSegment("clientId", LanveBex.Library.Droid.Program.AuthClientId);
 					request.AddUrlSegment("study", item.StudyInstanceUid);
 					request.AddHeader("X-Access-Token", LanveBex.Library.Program.OAuth2.AccessToken);
-					IRestResponse response = client.Execute(request);
+					IRestResponse response = await Task.Factory.StartNew(() => client.Execute(request));
 					
 					// Both 200 and 204 count as success; any other status, or an exception, marks
 					// the whole batch as failed.

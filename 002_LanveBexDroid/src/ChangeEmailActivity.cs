@@ -120,8 +120,8 @@ namespace LanveBex.Droid
 				
 				// Both address fields use the email keyboard variation; the password field keeps
 				// the input type set in the layout.
-				editTextEmail.InputType = InputTypes.TextVariationEmailAddress;
-				editTextConfirmEmail.InputType = InputTypes.TextVariationEmailAddress;
+				editTextEmail.InputType = InputTypes.ClassText | InputTypes.TextVariationEmailAddress;
+				editTextConfirmEmail.InputType = InputTypes.ClassText | InputTypes.TextVariationEmailAddress;
 				
 				buttonUpdate.Click += (sender, e) => {
 					UpdateEmail();
@@ -322,14 +322,12 @@ namespace LanveBex.Droid
                             try
                             {
                                 // Error bodies are first read as an ErrorResponse to get its
-                                // Message. If that throws, the raw JSON is shown as text. A body
-                                // that is not JSON at all throws again here on the UI thread,
-                                // outside the surrounding try.
+                                // Message. If that throws, the body is shown as text.
                                 message = JsonConvert.DeserializeObject<LanveBex.Library.Model.ErrorResponse>(response.Content).Message;
                             }
                             catch (Exception ex)
                             {
-                                message = JsonConvert.DeserializeObject(response.Content).ToString();
+                                message = response.Content;
                             }
 
 							AlertDialog.Builder builder = new AlertDialog.Builder(this);

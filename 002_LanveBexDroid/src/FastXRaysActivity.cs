@@ -176,8 +176,7 @@ namespace LanveBex.Droid
             request.AddParameter("client_id", DroidProgram.AuthClientId);
 
             // The callback runs off the UI thread, so all view and dialog work below goes through
-            // RunOnUiThread. An empty body with any status does nothing, leaving the progress
-            // dialog up.
+            // RunOnUiThread. An empty body with any status shows the generic error.
             client.ExecuteAsync(request, response =>
             {
                 if (!string.IsNullOrWhiteSpace(response.Content))
@@ -214,8 +213,18 @@ namespace LanveBex.Droid
                             series.Add(ss);
                         }
 
-                        // The whole study takes the UID of the first series. An empty array makes
-                        // series[0] throw inside the callback.
+                        // A code with no series has nothing to open.
+                        if (series.Count == 0)
+                        {
+                            RunOnUiThread(() =>
+                            {
+                                if (pd != null) { pd.Dismiss(); }
+                                AndHUD.Shared.ShowError(this, "Unable to validate quick share code.", MaskType.Clear, TimeSpan.FromSeconds(DroidProgram.ShowErrorSeconds), () => { AndHUD.Shared.Dismiss(this); }, () => { AndHUD.Shared.Dismiss(this); });
+                            });
+                            return;
+                        }
+
+                        // The whole study takes the UID of the first series.
                         study.StudyInstanceUid = series[0].Study.StudyInstanceUid;
                         study.SeriesCollection = series;
 
@@ -269,6 +278,14 @@ namespace LanveBex.Droid
                             });
                         }
                     }
+                }
+                else
+                {
+                    RunOnUiThread(() =>
+                    {
+                        if (pd != null) { pd.Dismiss(); }
+                        AndHUD.Shared.ShowError(this, "Unable to validate quick share code.", MaskType.Clear, TimeSpan.FromSeconds(DroidProgram.ShowErrorSeconds), () => { AndHUD.Shared.Dismiss(this); }, () => { AndHUD.Shared.Dismiss(this); });
+                    });
                 }
             });
         }

@@ -288,6 +288,7 @@ namespace LanveBex.Droid
 
                                             studies = new List<Study>();
                                             studies = JsonConvert.DeserializeObject<List<Study>>(response.Content);
+                                            List<Study> items;
 
                                             if (promo != null)
                                             {
@@ -304,14 +305,11 @@ namespace LanveBex.Droid
                                                 };
                                                 newStudies.Add(newStudy);
                                                 newStudies.AddRange(studies);
-                                                // The items are replaced off the UI thread.
-                                                // Assigning the adapter on the UI thread afterwards
-                                                // makes the list pick them up.
-                                                listAdapter.items = newStudies;
+                                                items = newStudies;
                                             }
                                             else
                                             {
-                                                listAdapter.items = studies;
+                                                items = studies;
                                             }
 
                                             RunOnUiThread(() =>
@@ -330,13 +328,16 @@ namespace LanveBex.Droid
                                                         list.AddFooterView(new View(this));
                                                     }
 
+                                                    // The items are replaced on the UI thread, as
+                                                    // the adapter is attached.
+                                                    listAdapter.items = items;
                                                     list.Adapter = listAdapter;
                                                 });
 
                                             // Both branches come down to no real scans. With an
                                             // offer, the item count is 1 when there are no scans,
                                             // so the offer row still shows next to the message.
-                                            if ((promo == null && studies.Count < 1) || (promo != null && (studies.Count < 1 && listAdapter.items.Count < 2)))
+                                            if ((promo == null && studies.Count < 1) || (promo != null && (studies.Count < 1 && items.Count < 2)))
                                             {
                                                 RunOnUiThread(() =>
                                                     {
@@ -370,6 +371,7 @@ namespace LanveBex.Droid
                     }
                     catch (System.Exception)
                     {
+                        RunOnUiThread(() => AndHUD.Shared.ShowError(this, "Unable to retrieve film bag from server.\r\nPlease check connection and try again.", MaskType.Clear, TimeSpan.FromSeconds(LanveBex.Library.Droid.Program.ShowErrorSeconds), () => { AndHUD.Shared.Dismiss(this); }, () => { AndHUD.Shared.Dismiss(this); }));
                     }
                     finally
                     {

@@ -86,7 +86,7 @@ namespace LanveBex.Droid
         var btnForgot = this.FindViewById<FlatButton>(Resource.Id.forgot);
 
         // Text fields
-        txtUsername.InputType = Android.Text.InputTypes.TextVariationWebEmailAddress | Android.Text.InputTypes.TextFlagNoSuggestions;
+        txtUsername.InputType = Android.Text.InputTypes.ClassText | Android.Text.InputTypes.TextVariationWebEmailAddress | Android.Text.InputTypes.TextFlagNoSuggestions;
 
         txtUsername.Theme = theme2;
 

@@ -123,7 +123,7 @@ namespace LanveBex.Droid
             FindViewById<TextView>(Resource.Id.versionTextView).Text = pInfo.VersionName + " (" + pInfo.VersionCode + ")";
 
             EditText username = FindViewById<EditText>(Resource.Id.usernameEditText);
-            username.InputType = Android.Text.InputTypes.TextFlagNoSuggestions | Android.Text.InputTypes.TextVariationWebEmailAddress;
+            username.InputType = Android.Text.InputTypes.ClassText | Android.Text.InputTypes.TextFlagNoSuggestions | Android.Text.InputTypes.TextVariationWebEmailAddress;
 
             EditText password = FindViewById<EditText>(Resource.Id.passwordEditText);
             password.KeyPress += new EventHandler<View.KeyEventArgs>(password_KeyPress);
@@ -568,9 +568,9 @@ namespace LanveBex.Droid
                                 return;
                             }
                         }
-                        else
+
                         {
-                            // Older code
+                            // Older code; also reached by a 403 with any other message.
                             ResponseMessage content = null;
                             try
                             {

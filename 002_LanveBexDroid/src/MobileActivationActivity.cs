@@ -203,7 +203,7 @@ namespace LanveBex.Droid
 									// only feedback is the progress dialog closing in finally.
 									if ((bool)zenbenor["oauth_callback_confirmed"])
 									{
-										request = new RestRequest(string.Format("oauth/otp?code={0}&mobile={1}&oauth_token={2}", activationCode.Text, HttpUtility.UrlEncode(mobileNumber), zenbenor["oauth_token"]), Method.POST);
+										request = new RestRequest(string.Format("oauth/otp?code={0}&mobile={1}&oauth_token={2}", HttpUtility.UrlEncode(activationCode.Text), HttpUtility.UrlEncode(mobileNumber), zenbenor["oauth_token"]), Method.POST);
 										response = client.Execute(request);
 
 										int pin = 0;
@@ -272,12 +272,12 @@ namespace LanveBex.Droid
 						finally
 						{
 							// Runs after every path, including the success path that already
-							// called Dismiss; hence the null check before Hide.
+							// called Dismiss; hence the null check before Dismiss.
 							this.RunOnUiThread(() =>
 								{
 									if (pd != null)
 									{
-										pd.Hide();
+										pd.Dismiss();
 									}
 								});
 						}
@@ -288,7 +288,7 @@ namespace LanveBex.Droid
 			{
 				if (pd != null)
 				{
-					pd.Hide();
+					pd.Dismiss();
 				}
 
 				AndHUD.Shared.ShowError(this, "Unable to activate mobile. Please try again.", MaskType.Black, TimeSpan.FromSeconds(LanveBex.Library.Droid.Program.ShowErrorSeconds), () => AndHUD.Shared.Dismiss(this), () => AndHUD.Shared.Dismiss(this));
@@ -353,7 +353,7 @@ namespace LanveBex.Droid
 							{
 								if (pd != null)
 								{
-									pd.Hide();
+									pd.Dismiss();
 								}
 							});
 					}

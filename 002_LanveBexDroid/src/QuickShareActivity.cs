@@ -220,7 +220,7 @@ namespace LanveBex.Droid
 		                }
 		            }
 					
-					if ((dateFrom.Tag != null && dateTo.Tag == null) || (dateFrom.Tag == null && dateTo.Tag != null))
+					if (string.IsNullOrEmpty(dateFromRequest) != string.IsNullOrEmpty(dateToRequest))
 					{
 						AndroidHUD.AndHUD.Shared.ShowError(this, "If a date is entered then both start and end dates must be entered.", AndroidHUD.MaskType.Clear, TimeSpan.FromSeconds(LanveBex.Library.Droid.Program.ShowErrorSeconds), async () => {
 							AndroidHUD.AndHUD.Shared.Dismiss(this);

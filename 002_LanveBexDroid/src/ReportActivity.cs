@@ -73,11 +73,11 @@ namespace LanveBex.Droid
 			try
 			{
 				SetContentView(Resource.Layout.Report_View);
-				// Finish only schedules closing; execution continues, so the report request below
-				// still runs without a client id.
+				// Finish only schedules closing, so setup stops here without a client id.
 				if (String.IsNullOrEmpty(Library.Droid.Program.AuthClientId))
 				{
 					Finish();
+					return;
 				}
 				ActionBar.SetDisplayHomeAsUpEnabled(true);
 

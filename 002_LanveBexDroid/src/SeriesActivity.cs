@@ -174,10 +174,9 @@ namespace LanveBex.Droid
 						{
 							if (!string.IsNullOrWhiteSpace(response.Content))
 							{
-								// The cast assumes a JSON array; an object body throws here before
-								// the error check below, and the exception bubbles out of the
-								// callback with only the finally running.
-								var srlsResult = (JArray)JsonConvert.DeserializeObject(response.Content);
+								// Any body other than a JSON array, such as an error object, leaves
+								// this null and shows the error below.
+								var srlsResult = JsonConvert.DeserializeObject(response.Content) as JArray;
 
 								//check if there is an exception
 								JObject remoteError = null;
@@ -189,7 +188,7 @@ namespace LanveBex.Droid
 								}
 								catch (Exception ex) { }
 
-								if (remoteError == null || (remoteError != null && remoteError["ExceptionMessage"] == null))
+								if (srlsResult != null && (remoteError == null || (remoteError != null && remoteError["ExceptionMessage"] == null)))
 								{
 
 									seriesCollection = new SeriesCollection();

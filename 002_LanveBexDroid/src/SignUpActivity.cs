@@ -82,7 +82,7 @@ namespace LanveBex.Droid
                 var register = FindViewById<FlatButton>(Resource.Id.register);
                 var termConditions = FindViewById<FlatButton>(Resource.Id.termConditions);
 
-                email.InputType = InputTypes.TextVariationEmailAddress;
+                email.InputType = InputTypes.ClassText | InputTypes.TextVariationEmailAddress;
 
                 firstName.Theme = textBox;
                 lastName.Theme = textBox;
@@ -163,12 +163,12 @@ namespace LanveBex.Droid
                     {
                         RestClient client = new RestClient(Library.Program.APIServer);
                         client.UserAgent = Library.Droid.Program.UserAgent(this);
-                        RestRequest request = new RestRequest(string.Format("oauth/create?firstName={0}&lastName={1}&email={2}&password={3}",
+                        RestRequest request = new RestRequest(string.Format("oauth/create?firstName={0}&lastName={1}&email={2}",
                                                                                     HttpUtility.UrlEncode(firstName),
                                                                                     HttpUtility.UrlEncode(lastName),
-                                                                                    HttpUtility.UrlEncode(email),
-                                                                                    HttpUtility.UrlEncode(password)),
+                                                                                    HttpUtility.UrlEncode(email)),
                                                                                     Method.POST);
+                        request.AddParameter("password", password);
 
                         IRestResponse response = client.Execute(request);
 
@@ -207,10 +207,10 @@ namespace LanveBex.Droid
                         }
                         else
                         {
+                            bool failed = false;
+
                             if (!string.IsNullOrWhiteSpace(response.Content))
                             {
-                                bool failed = false;
-
                                 try
                                 {
                                     var error = JsonConvert.DeserializeObject<ErrorResponse>(response.Content);
@@ -226,15 +226,15 @@ namespace LanveBex.Droid
                                 catch (Exception ex)
                                 {
                                 }
-
-                                this.RunOnUiThread(() =>
-                                {
-                                    if (!failed)
-                                    {
-                                        AndHUD.Shared.ShowError(this, "Unable to create your account. Please try again.", timeout: TimeSpan.FromSeconds(Library.Droid.Program.ShowErrorSeconds), onTouch: () => { AndHUD.Shared.Dismiss(this); }, onEsc: () => { AndHUD.Shared.Dismiss(this); });
-                                    }
-                                });
                             }
+
+                            this.RunOnUiThread(() =>
+                            {
+                                if (!failed)
+                                {
+                                    AndHUD.Shared.ShowError(this, "Unable to create your account. Please try again.", timeout: TimeSpan.FromSeconds(Library.Droid.Program.ShowErrorSeconds), onTouch: () => { AndHUD.Shared.Dismiss(this); }, onEsc: () => { AndHUD.Shared.Dismiss(this); });
+                                }
+                            });
                         }
                     }
                     finally

@@ -99,8 +99,8 @@ namespace LanveBex.Droid
 
 				mobile.InputType = InputTypes.ClassPhone;
 
-				firstName.InputType = InputTypes.TextFlagCapSentences; 
-				lastName.InputType = InputTypes.TextFlagCapSentences; 
+				firstName.InputType = InputTypes.ClassText | InputTypes.TextFlagCapSentences; 
+				lastName.InputType = InputTypes.ClassText | InputTypes.TextFlagCapSentences; 
 
 				cmbCountry.Click += (sender, e) =>
 				{
@@ -213,11 +213,11 @@ namespace LanveBex.Droid
 
                         mobile = string.Format("+{0} {1}", selectedCountry.PhoneCode, mobile.Trim());
 
-						var request = new RestRequest(string.Format("oauth/create/mobile?firstName={0}&lastName={1}&mobile={2}&password={3}",
+						var request = new RestRequest(string.Format("oauth/create/mobile?firstName={0}&lastName={1}&mobile={2}",
 						HttpUtility.UrlEncode(firstName),
 							HttpUtility.UrlEncode(lastName),
-														HttpUtility.UrlEncode(mobile),
-														HttpUtility.UrlEncode(password)), Method.POST);
+														HttpUtility.UrlEncode(mobile)), Method.POST);
+						request.AddParameter("password", password);
 
 						var response = client.Execute(request);
 
@@ -262,6 +262,10 @@ namespace LanveBex.Droid
 								}
 
 							
+							}
+							else
+							{
+								RunOnUiThread (() => AndHUD.Shared.ShowError (this, "Unable to create your account. Please try again.", MaskType.Clear, TimeSpan.FromSeconds(Library.Droid.Program.ShowErrorSeconds), ()=>AndHUD.Shared.Dismiss(this), ()=>AndHUD.Shared.Dismiss(this)));
 							}
 						}
 					}

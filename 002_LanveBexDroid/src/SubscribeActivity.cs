@@ -198,12 +198,14 @@ namespace LanveBex.Droid
                     request.AddHeader("X-Access-Token", Library.Program.OAuth2.AccessToken);
 
                     IRestResponse response = client.Execute(request);
+                    bool failed = false;
 
                     try
                     {
                         var error = JsonConvert.DeserializeObject<ErrorResponse>(response.Content);
                         if (error != null && !string.IsNullOrEmpty(error.Message))
                         {
+                            failed = true;
                             this.RunOnUiThread(() =>
                             {
                                 AndHUD.Shared.ShowError(this, error.Message, timeout: TimeSpan.FromSeconds(Library.Droid.Program.ShowErrorSeconds), onTouch: () => { AndHUD.Shared.Dismiss(this); }, onEsc: () => { AndHUD.Shared.Dismiss(this); });
@@ -226,7 +228,7 @@ namespace LanveBex.Droid
                                 alertDialog.Show();
                             });
                     }
-                    else
+                    else if (!failed)
                     {
                         this.RunOnUiThread(() =>
                         {

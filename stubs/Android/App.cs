@@ -150,6 +150,7 @@ namespace Android.App
         internal virtual void AfterStart() { }
         internal virtual void AfterResume() { }
         internal virtual void AfterStop() { }
+        internal virtual void AfterDestroy() { }
 
         /// <summary>The options menu as the activity (and its fragments) builds it now.</summary>
         public Menu BuildMenu()
@@ -275,6 +276,7 @@ namespace Android.App
             Pause();
             Stop();
             Destroyed = true;
+            AfterDestroy();
             OnDestroy();
         }
 

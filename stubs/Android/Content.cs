@@ -69,6 +69,11 @@ namespace Android.Content
             return null;
         }
 
+        public virtual void UnregisterReceiver(BroadcastReceiver receiver)
+        {
+            Phone.Receivers.RemoveAll(r => r.Value == receiver);
+        }
+
         public virtual ISharedPreferences GetSharedPreferences(string name, FileCreationMode mode)
         {
             Dictionary<string, string> values;

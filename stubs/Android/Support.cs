@@ -24,6 +24,7 @@ namespace Android.Support.V4.App
         public virtual void OnResume() { }
         public virtual void OnPause() { }
         public virtual void OnStop() { }
+        public virtual void OnDestroyView() { }
         public virtual void OnCreateOptionsMenu(IMenu menu, MenuInflater inflater) { }
         public virtual bool OnOptionsItemSelected(IMenuItem item) { return false; }
     }
@@ -56,6 +57,7 @@ namespace Android.Support.V4.App
         internal override void AfterStart() { foreach (var f in Fragments) f.OnStart(); }
         internal override void AfterResume() { foreach (var f in Fragments) f.OnResume(); }
         internal override void AfterStop() { foreach (var f in Fragments) { f.OnPause(); f.OnStop(); } }
+        internal override void AfterDestroy() { foreach (var f in Fragments) f.OnDestroyView(); }
     }
 
     public class FragmentManager : Java.Lang.Object
@@ -104,6 +106,7 @@ namespace Android.Support.V4.App
                         old.OnPause();
                         old.OnStop();
                     }
+                    if (old != null) old.OnDestroyView();
                     var fragment = replacement.Item2;
                     var container = (ViewGroup)activity.FindViewById(replacement.Item1);
                     fragment.Activity = activity;

@@ -30,7 +30,7 @@ namespace PortalServer
 
         public string Header(string name) { return Request.Headers[name]; }
 
-        public JObject Json { get { return string.IsNullOrWhiteSpace(Body) ? new JObject() : JObject.Parse(Body); } }
+        public JObject Json { get { return string.IsNullOrWhiteSpace(Body) || Body.TrimStart()[0] != '{' ? new JObject() : JObject.Parse(Body); } }
 
         public bool Is(string method, params string[] path)
         {
@@ -96,6 +96,8 @@ namespace PortalServer
         public Store Store { get; private set; }
         public string BaseUrl { get; private set; }
         public Action<string> Log = Console.WriteLine;
+        /// <summary>A test's own answer to a call, taken before the routes' when it is not null.</summary>
+        public Func<Call, Reply> Override;
 
         public Portal()
         {
@@ -107,6 +109,7 @@ namespace PortalServer
         {
             Store = Store.Load(Path.Combine(AppContext.BaseDirectory, "seed.json"));
             sessions.Clear();
+            Override = null;
         }
 
         public void Start()
@@ -159,7 +162,7 @@ namespace PortalServer
                 }
                 lock (Store.Sync)
                 {
-                    reply = Route(call);
+                    reply = (Override == null ? null : Override(call)) ?? Route(call);
                 }
             }
             catch (Exception e)

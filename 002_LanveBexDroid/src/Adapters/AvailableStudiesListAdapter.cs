@@ -77,10 +77,16 @@ namespace LanveBex.Droid.Adapters
             dateDetailsTextView.SetTextColor(Color.Black);
             selectedTextView.SetBackgroundColor(Color.Gray);
 
-            // Ticking or unticking the box writes straight into the bound Study's Selected flag.
-            selectedTextView.CheckedChange += (sender, e) => {
-                item.Selected = e.IsChecked;
-            };
+            // The box shows the bound Study's Selected flag, and ticking or unticking it writes
+            // into the Study the row is bound to now, as a recycled row is bound to another one.
+            selectedTextView.Tag = position;
+            selectedTextView.Checked = item.Selected;
+            if (convertView == null)
+            {
+                selectedTextView.CheckedChange += (sender, e) => {
+                    items[int.Parse(selectedTextView.Tag.ToString())].Selected = e.IsChecked;
+                };
+            }
 
             return frame;
         }

@@ -97,8 +97,8 @@ namespace LanveBex.Droid.Adapters
                 viewingTextView.SetText(totalMessage, TextView.BufferType.Normal);
 
                 // The logo is looked up by the organisation's GUID. Any exception from the lookup,
-                // such as a null Organisation, is swallowed, and the row is shown without a logo
-                // being set.
+                // such as a null Organisation, is swallowed, and the row is shown without a logo.
+                imageView.SetImageBitmap(null);
                 try {
                     if (Program.OrganisationLogos[item.Organisation.GUID] != null) {
                         imageView.SetImageBitmap(Program.OrganisationLogos[item.Organisation.GUID]);

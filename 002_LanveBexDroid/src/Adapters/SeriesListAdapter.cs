@@ -64,6 +64,10 @@ namespace LanveBex.Droid.Adapters
             // The line break puts the image count on a second line.
             seriesNumberAndModality.SetText(string.Format("Modality: {0}\r\nNo of Images: {1}", item.Modality, item.NumberOfSeriesRelatedInstances), TextView.BufferType.Normal);
 
+            // The row remembers the position it is bound to, so a download for an earlier one
+            // does not show in it once it is recycled.
+            thumbnailImage.Tag = position;
+
             // set the thumb to no pic
             if (item.Thumbnail == null)
             {
@@ -102,8 +106,11 @@ namespace LanveBex.Droid.Adapters
                         item.Thumbnail = Program.DecodeSampledBitmapFromByteArray(bytes, 0, bytes.Length, 82, 82);
                         // After the await, execution resumes on the captured UI context, so
                         // setting the view here happens on the UI thread.
-                        image.SetImageBitmap(item.Thumbnail);
-                        image.RefreshDrawableState();
+                        if (image.Tag.ToString() == position.ToString())
+                        {
+                            image.SetImageBitmap(item.Thumbnail);
+                            image.RefreshDrawableState();
+                        }
                     }
                 }
             }

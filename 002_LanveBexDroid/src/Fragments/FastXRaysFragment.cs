@@ -197,8 +197,8 @@ namespace LanveBex.Droid.Fragments
 
             // All UI work in this callback is marshalled back with RunOnUiThread.
             client.ExecuteAsync(request, response => {
-                // Only a non-blank body is handled. With a blank body the callback returns without
-                // touching the UI, whatever the status code.
+                // Only a non-blank body is read. A blank body, whatever the status code, shows the
+                // generic error.
                 if (!string.IsNullOrWhiteSpace(response.Content)) {
                     // Because the body must be non-blank, NoContent is treated as success only
                     // when content arrives anyway.
@@ -223,6 +223,20 @@ namespace LanveBex.Droid.Fragments
                             series.SeriesDescription = (string)seriesFromJson["SeriesDescription"];
                             series.NumberOfSeriesRelatedInstances = (int)seriesFromJson["NumberOfSeriesRelatedInstances"];
                             seriesCollection.Add(series);
+                        }
+                        // A code with no series has nothing to open.
+                        if (seriesCollection.Count == 0) {
+                            Activity.RunOnUiThread(() => {
+                                if (pd != null) {
+                                    pd.Dismiss();
+                                }
+                                AndroidHUD.AndHUD.Shared.ShowError(_view.Context, "Unable to validate quick share code.", AndroidHUD.MaskType.Black, TimeSpan.FromSeconds(Library.Droid.Program.ShowErrorSeconds), () => {
+                                    AndroidHUD.AndHUD.Shared.Dismiss(_view.Context);
+                                }, () => {
+                                    AndroidHUD.AndHUD.Shared.Dismiss(_view.Context);
+                                });
+                            });
+                            return;
                         }
                         // The returned study takes its UID from the first series. With 3 series,
                         // seriesCollection[0].Study supplies the UID and all 3 become its
@@ -289,6 +303,17 @@ namespace LanveBex.Droid.Fragments
                         }
                     }
                     return;
+                } else {
+                    Activity.RunOnUiThread(() => {
+                        if (pd != null) {
+                            pd.Dismiss();
+                        }
+                        AndroidHUD.AndHUD.Shared.ShowError(_view.Context, "Unable to validate quick share code.", AndroidHUD.MaskType.Black, TimeSpan.FromSeconds(Library.Droid.Program.ShowErrorSeconds), () => {
+                            AndroidHUD.AndHUD.Shared.Dismiss(_view.Context);
+                        }, () => {
+                            AndroidHUD.AndHUD.Shared.Dismiss(_view.Context);
+                        });
+                    });
                 }
             });
         }

@@ -67,8 +67,8 @@ namespace LanveBex.Droid.Fragments
             filter.AddAction(Intent.ActionScreenOn);
             filter.AddAction(Intent.ActionUserPresent);
             _screenReceiver = new ScreenReceiver();
-            // The receiver is registered on every view creation and is never unregistered in this
-            // class.
+            // The receiver is registered on every view creation and unregistered when the view
+            // is destroyed.
             v.Context.RegisterReceiver(_screenReceiver, filter);
 
             ((ListView)_view.FindViewById<ListView>(Resource.Id.filmbagslistview)).ItemClick += HandleItemClick;
@@ -78,6 +78,12 @@ namespace LanveBex.Droid.Fragments
             UpdateToken();
 
             return v;
+        }
+
+        public override void OnDestroyView()
+        {
+            _view.Context.UnregisterReceiver(_screenReceiver);
+            base.OnDestroyView();
         }
 
         /// <summary>
@@ -223,6 +229,8 @@ namespace LanveBex.Droid.Fragments
 						filmBags.Add(fb);
 					}
 				}catch(Exception) {
+					// No offer row was added, so the count below takes none.
+					promotion = null;
 				}
                 
                 if (!string.IsNullOrWhiteSpace(response.Content))
@@ -263,21 +271,23 @@ namespace LanveBex.Droid.Fragments
                             organisation.OrganisationLogo = ol;
 
                             // Logos are cached by organisation GUID for the app's lifetime, so
-                            // each logo is downloaded at most once per process, here on the
-                            // calling thread.
+                            // each logo is downloaded at most once per process, without blocking
+                            // the UI thread.
                             if (!Program.OrganisationLogos.ContainsKey(organisation.GUID))
                             {
                                 // Download the logo and add it to a dictionary
                                 try
                                 {
-                                    WebClient c = new WebClient();
-                                    var bytes = c.DownloadData(organisation.OrganisationLogo.Large);
-                                    if (bytes != null)
+                                    using (WebClient c = new WebClient())
                                     {
-                                        // Decoded at a 64×64 sample size, so large logos do not
-                                        // take full-resolution memory.
-                                        Bitmap bm = Program.DecodeSampledBitmapFromByteArray(bytes, 0, bytes.Length, 64, 64);
-                                        Program.OrganisationLogos.Add(organisation.GUID, bm);
+                                        var bytes = await c.DownloadDataTaskAsync(organisation.OrganisationLogo.Large);
+                                        if (bytes != null)
+                                        {
+                                            // Decoded at a 64×64 sample size, so large logos do not
+                                            // take full-resolution memory.
+                                            Bitmap bm = Program.DecodeSampledBitmapFromByteArray(bytes, 0, bytes.Length, 64, 64);
+                                            Program.OrganisationLogos.Add(organisation.GUID, bm);
+                                        }
                                     }
                                 }
                                 catch (Exception)
@@ -304,10 +314,11 @@ namespace LanveBex.Droid.Fragments
             }
             finally
             {
-                Activity.RunOnUiThread(() =>
+                // A fragment that the user has left before the answer came has no Activity.
+                if (Activity != null) Activity.RunOnUiThread(() =>
                 {
                     if (pd != null)
-                        pd.Hide();
+                        pd.Dismiss();
 
                     // The promotion row does not count as a bag. With a promotion, at least 2 rows
                     // are needed before the list counts as non-empty.

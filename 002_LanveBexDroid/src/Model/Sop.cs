@@ -217,10 +217,16 @@ namespace LanveBex.Droid.Model
 			}
 			catch (Exception)
 			{
-				// On an exception the callback is not invoked and QueuedForDownloading keeps its
-				// value.
+				// On an exception the callback still fires, with ImageDownloaded false, so the image
+				// can be asked for again.
 				_downloadingImage = false;
 				_imageDownloaded = false;
+				_queuedForDownloading = false;
+
+				if (_imageViewController != null)
+				{
+					_imageViewController.RunOnUiThread(() => _imageViewController.CompletedLoading(_imageNo, _forced));
+				}
 			}
 		}
 
