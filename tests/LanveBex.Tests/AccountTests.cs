@@ -34,6 +34,8 @@ namespace LanveBex.Tests
         [Fact]
         public void SignUpByEmailCreatesTheAccountOnce()
         {
+            var urls = new System.Collections.Generic.List<string>();
+            Portal.Override = c => { lock (urls) urls.Add(c.Request.RawUrl); return null; };
             User.Start("SignUpActivity", Extras());
             Expect("screen: SignUpActivity");
             User.Type("FirstName", "Ann");
@@ -55,6 +57,11 @@ namespace LanveBex.Tests
             User.Tap("checkboxAgreeTermsConditions");
             User.Tap("register");
             Expect("error: An account with this email address already exists.");
+            lock (urls) Assert.DoesNotContain(urls, u => u.Contains("Secret12"));
+
+            Portal.Override = c => new PortalServer.Reply { Status = 500 };
+            User.Tap("register");
+            Expect("error: Unable to create your account. Please try again.");
         }
 
         [Fact]
@@ -72,10 +79,15 @@ namespace LanveBex.Tests
             User.Type("mobile", "412 000 111");
             User.Type("password", "Secret12");
             User.Tap("agreeTermsAndConditions");
+            Portal.Override = c => new PortalServer.Reply { Status = 500 };
+            User.Tap("btnCreateLogin");
+            Expect("error: Unable to create your account. Please try again.");
+            Portal.Override = null;
             User.Tap("btnCreateLogin");
             Expect("dialog: Success | Thank you for joining My Film Bag.");
             Expect("screen: MobileActivationActivity \"+61 412 000 111\"");
             Assert.NotNull(Account("+61412000111").SmsCode);
+            Assert.Equal("Secret12", Account("+61412000111").Password);
         }
 
         [Fact]
@@ -180,6 +192,11 @@ namespace LanveBex.Tests
             User.Tap("buttonUpdate");
             Expect("dialog: Error | The password is incorrect.");
             User.Press("OK");
+            Portal.Override = c => c.Is("POST", "api", "users", "email") ? PortalServer.Reply.Text(502, "Bad Gateway") : null;
+            User.Tap("buttonUpdate");
+            Expect("dialog: Error | Bad Gateway");
+            User.Press("OK");
+            Portal.Override = null;
 
             User.Type("editTextPassword", "Passw0rd!");
             User.Tap("buttonUpdate");

@@ -1,6 +1,8 @@
 using System;
 using System.Linq;
 using Android.Host;
+using Android.Widget;
+using LanveBex.Droid.Adapters;
 using Xunit;
 
 namespace LanveBex.Tests
@@ -36,6 +38,19 @@ namespace LanveBex.Tests
             var screen = User.Screen();
             Assert.Contains("[1] Tap here for long term access to your X-rays and scans on My Film Bag. This special offer expires in '5' days.", screen);
             Assert.Contains("City Radiology Film Bag / You have a total of 5 scans. / (image 64x64)", screen);
+
+            Phone.Run(() =>
+            {
+                var list = (ListView)Phone.Screen.FindViewById(Phone.ResourceId("Id", "filmbagslistview"));
+                var adapter = (FilmBagsListAdapter)list.Adapter;
+                var row = adapter.GetView(1, null, list);
+                adapter.items.Add(new LanveBex.Library.Droid.Model.FilmBag { Name = "New", Organisation = new LanveBex.Library.Model.Organisation { GUID = Guid.NewGuid() } });
+                adapter.GetView(adapter.Count - 1, row, list);
+                Assert.Null(((ImageView)row.FindViewById(Phone.ResourceId("Id", "ImageViewLogo"))).Bitmap);
+            });
+            User.Item("drawerList", 0);
+            Expect("progress done: Getting Film Bags");
+            Phone.Run(() => Assert.Single(Phone.Receivers, r => r.Value is LanveBex.Droid.ScreenReceiver));
 
             User.Item("filmbagslistview", 1);
             Expect("screen: PromotionsBrowserActivity");
@@ -78,6 +93,23 @@ namespace LanveBex.Tests
             Expect("screen: SeriesActivity \"XR Chest PA\"");
             Expect("progress done: Loading");
             Assert.True(SpinUntilScreen("Lateral - (2) / Modality: CR / No of Images: 1 / (image 100x100)"));
+            LanveBex.Library.Droid.Model.Series first = null;
+            ImageView thumbnail = null;
+            Android.Graphics.Bitmap second = null;
+            Phone.Run(() =>
+            {
+                var list = (ListView)Phone.Screen.FindViewById(Phone.ResourceId("Id", "lvSeriesList"));
+                var adapter = (SeriesListAdapter)list.Adapter;
+                first = adapter.items[0];
+                first.Thumbnail = null;
+                var row = adapter.GetView(0, null, list);
+                adapter.GetView(1, row, list);
+                thumbnail = (ImageView)row.FindViewById(Phone.ResourceId("Id", "seriesThumbnail"));
+                second = adapter.items[1].Thumbnail;
+            });
+            Assert.True(System.Threading.SpinWait.SpinUntil(() => first.Thumbnail != null, 5000));
+            Phone.Settle();
+            Assert.Same(second, thumbnail.Bitmap);
 
             User.Item("lvSeriesList", Row("lvSeriesList", "PA - (1)"));
             Expect("screen: ImageActivity \"PA\"");
@@ -89,6 +121,12 @@ namespace LanveBex.Tests
             Assert.True(SpinUntilScreen("Image 2 of 3\n  (image 160x120)"));
             User.Back();
             Expect("screen: SeriesActivity");
+
+            User.Back();
+            Expect("screen: FilmBagActivity");
+            Portal.Override = c => c.Is("GET", "api", "studies", "*", "series") ? PortalServer.Reply.Message(200, "Try later.") : null;
+            Choose("XR Chest PA", "View Images");
+            Expect("error: Unable to retrieve series from server.\r\nPlease check connection");
         }
 
         [Fact]
@@ -208,6 +246,7 @@ namespace LanveBex.Tests
             Expect("screen: FastXRaysActivity");
             User.Tap("quickAccessButton");
             Expect("error: This quick share code has been used up.");
+            NoSeriesOrEmptyAnswerIsRefused("quickAccessButton");
         }
 
         [Fact]
@@ -223,6 +262,19 @@ namespace LanveBex.Tests
             User.Tap("btnSubmitQuickAccessRequest");
             Expect("screen: SeriesActivity \"Accessed via Quick Access Code\"");
             Assert.True(SpinUntilScreen("Lateral - (2)"));
+            User.Back();
+            Expect("screen: HomeActivity");
+            NoSeriesOrEmptyAnswerIsRefused("btnSubmitQuickAccessRequest");
+        }
+
+        void NoSeriesOrEmptyAnswerIsRefused(string button)
+        {
+            Portal.Override = c => c.Is("GET", "api", "studies", "series", "qs") ? PortalServer.Reply.Json(200, new object[0]) : null;
+            User.Tap(button);
+            Expect("error: Unable to validate quick share code.");
+            Portal.Override = c => new PortalServer.Reply { Status = 502 };
+            User.Tap(button);
+            Expect("error: Unable to validate quick share code.");
         }
 
         [Fact]
@@ -237,6 +289,8 @@ namespace LanveBex.Tests
             User.Date("DOB", "12/03/1985");
             User.Tap("register");
             Expect("error: No scan matches the details entered.");
+            Expect("progress done: Submitting request");
+            Assert.DoesNotContain(Phone.Events, e => e.StartsWith("error: Unable to add scan"));
             User.Type("AccTextNumber", "HAR2002");
             User.Tap("register");
             Expect("dialog: Success | The specified scan has been added to your film bag.");
@@ -249,6 +303,17 @@ namespace LanveBex.Tests
             User.Menu("Available Scans");
             Expect("screen: AvailableStudiesActivity");
             Assert.True(SpinUntilScreen("Total Scans: 2"));
+            Phone.Run(() =>
+            {
+                var list = (ListView)Phone.Screen.FindViewById(Phone.ResourceId("Id", "listViewStudies"));
+                var adapter = (AvailableStudiesListAdapter)list.Adapter;
+                var row = adapter.GetView(0, null, list);
+                adapter.GetView(1, row, list);
+                var box = (CheckBox)row.FindViewById(Phone.ResourceId("Id", "StudySelectRow"));
+                box.Checked = true;
+                Assert.Equal(new[] { false, true }, adapter.items.Select(s => s.Selected));
+                box.Checked = false;
+            });
             User.Menu("Add");
             Expect("error: You must select at least one scan to add.");
             User.Tap("StudySelectRow");

@@ -39,6 +39,9 @@ namespace LanveBex.Tests
             Expect("error: Please enter an email address or mobile number and password to login.");
             SignIn("jane@example.com", "wrong");
             Expect("error: Incorrect username/password.");
+            Portal.Override = c => c.Is("POST", "api", "v3", "oauth", "token") ? PortalServer.Reply.Message(403, "This account is locked.") : null;
+            SignIn("jane@example.com", "Passw0rd!");
+            Expect("error: This account is locked.");
         }
     
         [Fact]
