@@ -317,7 +317,10 @@ namespace LanveBex.Tests
             User.Menu("Add");
             Expect("error: You must select at least one scan to add.");
             User.Tap("StudySelectRow");
+            Portal.Override = c => { if (c.Is("POST", "api", "studies", "subscribe", "study")) System.Threading.Thread.Sleep(2000); return null; };
+            var watch = System.Diagnostics.Stopwatch.StartNew();
             User.Menu("Add");
+            Assert.True(watch.ElapsedMilliseconds < 1000, "Add waited for the server on the UI thread.");
             Expect("dialog: Success | Selected scan(s) have been queued for adding to your film bag.");
             User.Press("OK");
             Assert.True(SpinUntilScreen("Total Scans: 1"));

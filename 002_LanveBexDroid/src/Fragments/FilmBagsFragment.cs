@@ -165,9 +165,9 @@ namespace LanveBex.Droid.Fragments
         }
 
         /// <summary>
-        /// Rebuilds the whole list from the server on each call (start and Refresh). It always ends
-        /// by binding the adapter, even after an error, so the list shows whatever was gathered
-        /// before the failure.
+        /// Rebuilds the whole list from the server on each call (start and Refresh). Unless the user
+        /// has left the screen, it ends by binding the adapter, even after an error, so the list
+        /// shows whatever was gathered before the failure.
         /// </summary>
         async void GetList()
         {
