@@ -216,11 +216,7 @@ namespace LanveBex.Droid
                         // A code with no series has nothing to open.
                         if (series.Count == 0)
                         {
-                            RunOnUiThread(() =>
-                            {
-                                if (pd != null) { pd.Dismiss(); }
-                                AndHUD.Shared.ShowError(this, "Unable to validate quick share code.", MaskType.Clear, TimeSpan.FromSeconds(DroidProgram.ShowErrorSeconds), () => { AndHUD.Shared.Dismiss(this); }, () => { AndHUD.Shared.Dismiss(this); });
-                            });
+                            RefuseCode();
                             return;
                         }
 
@@ -281,12 +277,20 @@ namespace LanveBex.Droid
                 }
                 else
                 {
-                    RunOnUiThread(() =>
-                    {
-                        if (pd != null) { pd.Dismiss(); }
-                        AndHUD.Shared.ShowError(this, "Unable to validate quick share code.", MaskType.Clear, TimeSpan.FromSeconds(DroidProgram.ShowErrorSeconds), () => { AndHUD.Shared.Dismiss(this); }, () => { AndHUD.Shared.Dismiss(this); });
-                    });
+                    RefuseCode();
                 }
+            });
+        }
+
+        /// <summary>
+        /// Closes the progress dialog and shows the generic quick share error, from any thread.
+        /// </summary>
+        private void RefuseCode()
+        {
+            RunOnUiThread(() =>
+            {
+                if (pd != null) { pd.Dismiss(); }
+                AndHUD.Shared.ShowError(this, "Unable to validate quick share code.", MaskType.Clear, TimeSpan.FromSeconds(DroidProgram.ShowErrorSeconds), () => { AndHUD.Shared.Dismiss(this); }, () => { AndHUD.Shared.Dismiss(this); });
             });
         }
     }

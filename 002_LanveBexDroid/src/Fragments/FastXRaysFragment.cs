@@ -226,16 +226,7 @@ namespace LanveBex.Droid.Fragments
                         }
                         // A code with no series has nothing to open.
                         if (seriesCollection.Count == 0) {
-                            Activity.RunOnUiThread(() => {
-                                if (pd != null) {
-                                    pd.Dismiss();
-                                }
-                                AndroidHUD.AndHUD.Shared.ShowError(_view.Context, "Unable to validate quick share code.", AndroidHUD.MaskType.Black, TimeSpan.FromSeconds(Library.Droid.Program.ShowErrorSeconds), () => {
-                                    AndroidHUD.AndHUD.Shared.Dismiss(_view.Context);
-                                }, () => {
-                                    AndroidHUD.AndHUD.Shared.Dismiss(_view.Context);
-                                });
-                            });
+                            RefuseCode();
                             return;
                         }
                         // The returned study takes its UID from the first series. With 3 series,
@@ -304,17 +295,25 @@ namespace LanveBex.Droid.Fragments
                     }
                     return;
                 } else {
-                    Activity.RunOnUiThread(() => {
-                        if (pd != null) {
-                            pd.Dismiss();
-                        }
-                        AndroidHUD.AndHUD.Shared.ShowError(_view.Context, "Unable to validate quick share code.", AndroidHUD.MaskType.Black, TimeSpan.FromSeconds(Library.Droid.Program.ShowErrorSeconds), () => {
-                            AndroidHUD.AndHUD.Shared.Dismiss(_view.Context);
-                        }, () => {
-                            AndroidHUD.AndHUD.Shared.Dismiss(_view.Context);
-                        });
-                    });
+                    RefuseCode();
                 }
+            });
+        }
+
+        /// <summary>
+        /// Closes the progress dialog and shows the generic quick share error, from any thread.
+        /// </summary>
+        private void RefuseCode()
+        {
+            Activity.RunOnUiThread(() => {
+                if (pd != null) {
+                    pd.Dismiss();
+                }
+                AndroidHUD.AndHUD.Shared.ShowError(_view.Context, "Unable to validate quick share code.", AndroidHUD.MaskType.Black, TimeSpan.FromSeconds(Library.Droid.Program.ShowErrorSeconds), () => {
+                    AndroidHUD.AndHUD.Shared.Dismiss(_view.Context);
+                }, () => {
+                    AndroidHUD.AndHUD.Shared.Dismiss(_view.Context);
+                });
             });
         }
     }
