@@ -69,8 +69,8 @@ namespace LanveBex.Droid
             colorDrawable.SetBounds (0, 0, 0, 0);
             this.ActionBar.SetIcon (colorDrawable);
 
-            var globalvariable = (GlobalApplication)this.Application;
-            this.tracker = globalvariable.DefaultTracker;
+            var globalApplication = (GlobalApplication)this.Application;
+            this.tracker = globalApplication.DefaultTracker;
             // Analytics, the store audit and push registration are each wrapped separately, so a
             // failure in one does not stop the others or the screen from loading.
             try

@@ -176,7 +176,7 @@ namespace LanveBex.Droid
 							{
 								// Any body other than a JSON array, such as an error object, leaves
 								// this null and shows the error below.
-								var srlsResult = JsonConvert.DeserializeObject(response.Content) as JArray;
+								var seriesList = JsonConvert.DeserializeObject(response.Content) as JArray;
 
 								//check if there is an exception
 								JObject remoteError = null;
@@ -188,11 +188,11 @@ namespace LanveBex.Droid
 								}
 								catch (Exception ex) { }
 
-								if (srlsResult != null && (remoteError == null || (remoteError != null && remoteError["ExceptionMessage"] == null)))
+								if (seriesList != null && (remoteError == null || (remoteError != null && remoteError["ExceptionMessage"] == null)))
 								{
 
 									seriesCollection = new SeriesCollection();
-									foreach (var res in srlsResult)
+									foreach (var res in seriesList)
 									{
 										var study = new Study()
 										{

@@ -86,13 +86,13 @@ namespace LanveBex.Droid
                     VeryLightAccentColor = Color.ParseColor("#000000"),
                 };
 
-                var texOrgCode = FindViewById<FlatEditText>(Resource.Id.OrgCode);
+                var textOrgCode = FindViewById<FlatEditText>(Resource.Id.OrgCode);
                 var textPatientID = FindViewById<FlatEditText>(Resource.Id.PatientID);
                 var textDOB = FindViewById<FlatEditText>(Resource.Id.DOB);
                 var textAccTextNumber = FindViewById<FlatEditText>(Resource.Id.AccTextNumber);
                 submit = FindViewById<FlatButton>(Resource.Id.register);
 
-                texOrgCode.Theme = textBox;
+                textOrgCode.Theme = textBox;
                 textPatientID.Theme = textBox;
                 textDOB.Theme = textBox;
                 textAccTextNumber.Theme = textBox;
@@ -168,15 +168,15 @@ namespace LanveBex.Droid
 
         private void ShowDOBDatePicker(FlatEditText textDOB)
         {
-            var dianlog = new DatePickerDialog(this, (ss, ee) =>
+            var dialog = new DatePickerDialog(this, (sender, e) =>
                     {
-                        var date = ee.Date;
+                        var date = e.Date;
                         textDOB.Text = date.ToString("dd/MM/yyyy");
                     },
                     DateTime.Now.Year,
                     DateTime.Now.Month - 1,
                     DateTime.Now.Day);
-            dianlog.Show();
+            dialog.Show();
         }
 
         private void ValidateFilmBag(string orgCode, string patientId, string accessionNumber, string dateOfBirth)

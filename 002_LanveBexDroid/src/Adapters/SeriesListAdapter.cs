@@ -97,7 +97,7 @@ namespace LanveBex.Droid.Adapters
             byte[] bytes = null;
             try
             {
-                if (item.Thumbnail == null || item.HasTumbnail == false)
+                if (item.Thumbnail == null || item.HasThumbnail == false)
                 {
                     bytes = await GetThumbnailData(item);
                     if (bytes != null)
@@ -126,7 +126,7 @@ namespace LanveBex.Droid.Adapters
                 {
                     data = await wc.DownloadDataTaskAsync(new Uri(item.GetThumbnailUrl(this.accessCode)));
                     // Set only when the download returns without throwing.
-                    item.HasTumbnail = true;
+                    item.HasThumbnail = true;
                 }
             }
             catch (Exception) { }

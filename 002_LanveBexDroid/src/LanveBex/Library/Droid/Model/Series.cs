@@ -14,7 +14,7 @@ namespace LanveBex.Library.Droid.Model
         public string SeriesDescription { get; set; }
         public int NumberOfSeriesRelatedInstances { get; set; }
         public Bitmap Thumbnail { get; set; }
-        public bool HasTumbnail { get; set; }
+        public bool HasThumbnail { get; set; }
 
         /// <summary>
         /// The address of the series' first image, reached with the signed-in token or a quick share code.
