@@ -211,7 +211,7 @@ namespace LanveBex.Droid
 							request.AddHeader("X-Access-Token", LanveBex.Library.Program.OAuth2 == null ? string.Empty : LanveBex.Library.Program.OAuth2.AccessToken);
 							var response = client.Execute(request);
 
-							if ((int)response.StatusCode == 200 || (int)response.StatusCode == 204)
+							if (response.StatusCode == System.Net.HttpStatusCode.OK || response.StatusCode == System.Net.HttpStatusCode.NoContent)
 							{
 
 								Intent mobileActivation = new Intent(this, typeof(MobileActivationActivity));

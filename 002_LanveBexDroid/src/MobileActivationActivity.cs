@@ -209,7 +209,7 @@ namespace LanveBex.Droid
 										int pin = 0;
 										// A success status whose body is not an integer is treated
 										// as an error object, and its "solution" field is shown.
-										if ((int)response.StatusCode == 200 || (int)response.StatusCode == 204)
+										if (response.StatusCode == System.Net.HttpStatusCode.OK || response.StatusCode == System.Net.HttpStatusCode.NoContent)
 										{
 											// A body that parses as an int is taken as the login
 											// PIN and handed on through the
@@ -333,7 +333,7 @@ namespace LanveBex.Droid
 						// works from a fresh request token.
 						request.AddHeader("X-Access-Token", LanveBex.Library.Program.OAuth2 == null ? string.Empty : LanveBex.Library.Program.OAuth2.AccessToken);
 						var response = client.Execute(request);
-						if ((int)response.StatusCode == 200 || (int)response.StatusCode == 204)
+						if (response.StatusCode == System.Net.HttpStatusCode.OK || response.StatusCode == System.Net.HttpStatusCode.NoContent)
 						{
 							this.RunOnUiThread(() => AndHUD.Shared.ShowSuccess(this, "You should receive an SMS shortly containing the re-activation code.", MaskType.Black, TimeSpan.FromSeconds(LanveBex.Library.Droid.Program.ShowErrorSeconds), () => AndHUD.Shared.Dismiss(this), () => AndHUD.Shared.Dismiss(this)));
 						}

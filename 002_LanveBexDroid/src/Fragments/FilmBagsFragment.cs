@@ -56,8 +56,7 @@ namespace LanveBex.Droid.Fragments
 
         public override View OnCreateView(LayoutInflater inflater, ViewGroup container, Bundle savedInstanceState)
         {
-            View v = null;
-            v = inflater.Inflate(Resource.Layout.FilmBags, null);
+            View v = inflater.Inflate(Resource.Layout.FilmBags, null);
 
             _view = v;
             HasOptionsMenu = true;
@@ -71,7 +70,7 @@ namespace LanveBex.Droid.Fragments
             // is destroyed.
             v.Context.RegisterReceiver(_screenReceiver, filter);
 
-            ((ListView)_view.FindViewById<ListView>(Resource.Id.filmbagslistview)).ItemClick += HandleItemClick;
+            _view.FindViewById<ListView>(Resource.Id.filmbagslistview).ItemClick += HandleItemClick;
 
             // Runs on every view creation, so the token is re-posted each time the screen is
             // built.

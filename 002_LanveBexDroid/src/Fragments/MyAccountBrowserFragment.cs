@@ -40,8 +40,7 @@ namespace LanveBex.Droid.Fragments
 
         public override View OnCreateView(LayoutInflater inflater, ViewGroup container, Bundle savedInstanceState)
         {
-            View v = null;
-            v = inflater.Inflate(Resource.Layout.WebBrowser, null);
+            View v = inflater.Inflate(Resource.Layout.WebBrowser, null);
 
             _view = v;
 

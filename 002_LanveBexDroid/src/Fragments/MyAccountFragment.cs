@@ -42,8 +42,7 @@ namespace LanveBex.Droid.Fragments
 		{
 			base.OnCreateView(inflater, container, savedInstanceState);
 
-			View v = null;
-			v = inflater.Inflate(Resource.Layout.MyAccount, null);
+			View v = inflater.Inflate(Resource.Layout.MyAccount, null);
 
 			_view = v;
 
