@@ -1,4 +1,4 @@
-// Stand-in for the portal's routes (shared/api.md): each answer is worked out from the Store and
+// Stand-in for the portal's routes: each answer is worked out from the Store and
 // the request.
 using System;
 using System.Collections.Generic;

@@ -6,7 +6,7 @@ using Xunit;
 namespace LanveBex.Tests
 {
     /// <summary>
-    /// Jobs 7 to 16: forgotten password, signing up, confirming and activating a mobile,
+    /// Forgotten password, signing up, confirming and activating a mobile,
     /// changing password and email, My Account, signing out and push.
     /// </summary>
     public class AccountTests : AppTest

@@ -8,7 +8,7 @@ using Xunit;
 namespace LanveBex.Tests
 {
     /// <summary>
-    /// Jobs 17 to 24: film bags, scans, series, images, reports, quick share and adding scans.
+    /// Film bags, scans, series, images, reports, quick share and adding scans.
     /// </summary>
     public class FilmBagTests : AppTest
     {

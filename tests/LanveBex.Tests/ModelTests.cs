@@ -8,7 +8,7 @@ using Xunit;
 namespace LanveBex.Tests
 {
     /// <summary>
-    /// Job 1: the model library's conversions and parsing.
+    /// The model library's conversions and parsing.
     /// </summary>
     public class ModelTests
     {

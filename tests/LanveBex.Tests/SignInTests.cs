@@ -7,7 +7,7 @@ using Xunit;
 namespace LanveBex.Tests
 {
     /// <summary>
-    /// Jobs 2 to 6: starting the app, signing in, the server's refusals, signing in again on
+    /// Starting the app, signing in, the server's refusals, signing in again on
     /// return and the session check.
     /// </summary>
     public class SignInTests : AppTest
