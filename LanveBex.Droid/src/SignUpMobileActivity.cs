@@ -248,25 +248,17 @@ namespace LanveBex.Droid
 						}
 						else
 						{
-							if(!string.IsNullOrWhiteSpace(response.Content))
+							// The server's message is shown; a blank or unreadable body shows the generic error.
+							string message = "Unable to create your account. Please try again.";
+							try
 							{
-								try
-								{
-									var errorResponse = JsonConvert.DeserializeObject<ErrorResponse> (response.Content);
-
-									RunOnUiThread (() => AndHUD.Shared.ShowError (this, errorResponse.Message, MaskType.Clear, TimeSpan.FromSeconds(Library.Droid.Program.ShowErrorSeconds), ()=>AndHUD.Shared.Dismiss(this), ()=>AndHUD.Shared.Dismiss(this)));
-								}
-								catch (Exception ex)
-								{
-									RunOnUiThread (() => AndHUD.Shared.ShowError (this, "Unable to create your account. Please try again.", MaskType.Clear, TimeSpan.FromSeconds(Library.Droid.Program.ShowErrorSeconds), ()=>AndHUD.Shared.Dismiss(this), ()=>AndHUD.Shared.Dismiss(this)));
-								}
-
-							
+								message = JsonConvert.DeserializeObject<ErrorResponse> (response.Content).Message;
 							}
-							else
+							catch (Exception ex)
 							{
-								RunOnUiThread (() => AndHUD.Shared.ShowError (this, "Unable to create your account. Please try again.", MaskType.Clear, TimeSpan.FromSeconds(Library.Droid.Program.ShowErrorSeconds), ()=>AndHUD.Shared.Dismiss(this), ()=>AndHUD.Shared.Dismiss(this)));
 							}
+
+							RunOnUiThread (() => AndHUD.Shared.ShowError (this, message, MaskType.Clear, TimeSpan.FromSeconds(Library.Droid.Program.ShowErrorSeconds), ()=>AndHUD.Shared.Dismiss(this), ()=>AndHUD.Shared.Dismiss(this)));
 						}
 					}
 					finally
